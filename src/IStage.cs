@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public enum Stage
+{
+    Menu,
+    Level,
+    LevelEditor,
+    LevelSelection,
+    SkinShop,
+    Search,
+    Nothing
+}
+
+public interface IStage
+{
+    Stage GetStage();
+
+    /// <summary>
+    /// MainMenu reads construct as true when the stage is entered and false when it is left.
+    /// </summary>
+    void PreTransition(Stage fromPage, Stage toPage, bool construct);
+    void StartTransition(Stage fromPage, Stage toPage, bool construct);
+    void MidTransition(Stage fromPage, Stage toPage, bool construct);
+    void EndTransition(Stage fromPage, Stage toPage, bool construct);
+
+
+    /// <summary>
+    /// Returns the transforms of the stage.
+    /// </summary>
+    Transform GetStageTransform();
+
+}

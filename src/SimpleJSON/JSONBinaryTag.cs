@@ -1,0 +1,19 @@
+using System;
+using UnityEngine;
+
+namespace SimpleJSON
+{
+    /// <summary>
+    /// Numbers are set explicitly from 1, so reordering keeps each tag's value.
+    /// </summary>
+    public enum JSONBinaryTag
+    {
+        Array = 1,
+        Class = 2,
+        Value = 3,
+        IntValue = 4,
+        DoubleValue = 5,
+        BoolValue = 6,
+        FloatValue = 7,
+    }
+}
