@@ -85,7 +85,7 @@ public class CharacterManager : Singleton<CharacterManager>
 
     /// <summary>
     /// A non-null cube overrides the current level number; its sign is ignored, so -2 and 2 pick
-    /// the same prefab. Any value other than One, Two or Three spawns nothing but still resets the
+    /// the same prefab. Any value other than 1, 2 or 3 spawns nothing but still resets the
     /// move count.
     /// </summary>
     public void ReInitialize(int? cube = null)
@@ -94,18 +94,18 @@ public class CharacterManager : Singleton<CharacterManager>
 
         GameObject characterPrefab = null;
 
-        if (level == (int) BaseCharacter.CharacterType.One
-            || level == -(int) BaseCharacter.CharacterType.One)
+        if (level == (int) LevelSelector.SelectedLevel.Crate_1x1x1
+            || level == -(int) LevelSelector.SelectedLevel.Crate_1x1x1)
         {
             characterPrefab = ObjectPooling.Get(MDObjectPooling.Small);
         }
-        else if (level == (int) BaseCharacter.CharacterType.Two
-                 || level == -(int) BaseCharacter.CharacterType.Two)
+        else if (level == (int) LevelSelector.SelectedLevel.Crate_2x1x1
+                 || level == -(int) LevelSelector.SelectedLevel.Crate_2x1x1)
         {
             characterPrefab = ObjectPooling.Get(MDObjectPooling.Medium);
         }
-        else if (level == (int) BaseCharacter.CharacterType.Three
-                 || level == -(int) BaseCharacter.CharacterType.Three)
+        else if (level == (int) LevelSelector.SelectedLevel.Crate_3x1x1
+                 || level == -(int) LevelSelector.SelectedLevel.Crate_3x1x1)
         {
             characterPrefab = ObjectPooling.Get(MDObjectPooling.Large);
         }

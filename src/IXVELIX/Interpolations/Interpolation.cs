@@ -33,7 +33,7 @@ namespace IXVELIX.Interpolations
 			return Mathf.Pow(2,-10*t) * Mathf.Sin((t-factor/4)*(2*Mathf.PI)/factor) + 1;
 		}
 
-		public static float Overshoot(float t, float tension)
+		public static float Overshoot(float t, float tension = 1.70158f)
 		{
 			t = (1 - t) * -1;
 			return t * t * ((tension + 1) * t + tension) + 1;

@@ -1,0 +1,157 @@
+// The start of the game, the host's part: the device. It turns typed commands into touches, swipes and keys
+// through the engine stand-in, and tells what the screen would show.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The device the game runs on: one command a line.
+/// </summary>
+public static class Device
+{
+    public const string Help =
+        "tap <object name>[#n]   tap the (n-th) object of that name on the screen\n" +
+        "tapat <x> <y>           tap the screen at that point (pixels from the bottom left; 540 100 is outside the windows)\n" +
+        "tapcell <col> <row>     tap the board cell (editor grid: 14 columns, 11 rows)\n" +
+        "swipe up|down|left|right\n" +
+        "key <KeyCode>           press and release a key (W, A, S, D, UpArrow, Space, M ...)\n" +
+        "wait <seconds>          let the game run\n" +
+        "look                    what the screen shows\n" +
+        "link <message>          open the game through a deep link\n" +
+        "clipboard <text>        copy text to the device's clipboard\n" +
+        "quit";
+
+    /// <summary>
+    /// Runs one command and returns what it prints.
+    /// </summary>
+    public static string Run(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+            return string.Empty;
+        string rest = line.Trim().Substring(words[0].Length).Trim();
+        switch (words[0])
+        {
+            case "tap":
+                // "name#n" picks the n-th object of that name on the screen.
+                string[] nameAndIndex = rest.Split('#');
+                int n = nameAndIndex.Length > 1 ? int.Parse(nameAndIndex[1]) : 1;
+                GameObject target = OnScreen().Where(go => go.name == nameAndIndex[0]).Skip(n - 1).FirstOrDefault();
+                if (target == null)
+                    return "No " + rest + " on the screen.";
+                EngineHost.Tap(target);
+                return string.Empty;
+            case "tapat":
+                Tap(new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)));
+                return string.Empty;
+            case "tapcell":
+                Tap(Camera.main.WorldToScreenPoint(new Vector3(7 - int.Parse(words[1]), 0, int.Parse(words[2]) - 5)));
+                return string.Empty;
+            case "swipe":
+                Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+                Dictionary<string, Vector2> directions = new Dictionary<string, Vector2>
+                {
+                    { "up", Vector2.up }, { "down", -Vector2.up }, { "left", -Vector2.right }, { "right", Vector2.right }
+                };
+                if (!directions.ContainsKey(rest))
+                    return "Swipe up, down, left or right.";
+                EngineHost.Swipe(centre, centre + directions[rest] * 300);
+                return string.Empty;
+            case "key":
+                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), rest, true);
+                EngineHost.KeyDown(key);
+                EngineHost.Step();
+                EngineHost.KeyUp(key);
+                EngineHost.Step();
+                return string.Empty;
+            case "wait":
+                EngineHost.Wait(float.Parse(rest, CultureInfo.InvariantCulture));
+                return string.Empty;
+            case "look":
+                return Look();
+            case "link":
+                UnityEngine.Object.FindObjectOfType<URIParser>().ParseURI(rest);
+                return string.Empty;
+            case "clipboard":
+                UniPasteBoard.SetClipBoardString(rest);
+                return string.Empty;
+            default:
+                return Help;
+        }
+    }
+
+    private static void Tap(Vector2 screenPoint)
+    {
+        EngineHost.TouchBegin(screenPoint);
+        EngineHost.Step();
+        EngineHost.TouchEnd();
+        EngineHost.Step();
+    }
+
+    /// <summary>
+    /// The stage, the open windows, the signs, the texts on the screen, the board of a level and the sounds
+    /// playing.
+    /// </summary>
+    public static string Look()
+    {
+        StringBuilder screen = new StringBuilder();
+        screen.AppendLine("stage: " + Master.Stage);
+        screen.AppendLine("windows: " + string.Join(", ", BaseWindow.activeWindows.Select(window => window.name).Reverse()));
+        screen.AppendLine("buttons: " + string.Join(", ", OnScreen().Where(go => go.name.EndsWith(" Sign") || go.name.EndsWith(" Button") || go.name.EndsWith(" Icon")).Select(go => go.name)));
+        foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
+            if (text.enabled && !string.IsNullOrEmpty(text.text) && IsOnScreen(text.gameObject))
+                screen.AppendLine("  " + text.name + ": " + text.text.Replace("\n", " / "));
+        if (Master.Stage == Stage.Level || Master.Stage == Stage.LevelEditor)
+            screen.Append(Board());
+        foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+            if (source.isPlaying)
+                screen.AppendLine("sound: " + source.name + " at volume " + source.volume.ToString("0.00", CultureInfo.InvariantCulture));
+        return screen.ToString();
+    }
+
+    /// <summary>
+    /// The board as the grid of the level strings: d plain, i ice, s start, e end, p place, w switch, # the crate.
+    /// </summary>
+    private static string Board()
+    {
+        FieldManager fields = CharacterManager.instance.fieldManager;
+        List<Vector2> crate = new List<Vector2>();
+        InteractiveCharacter character = CharacterManager.instance.character;
+        if (character != null && character.gameObject.activeSelf)
+            crate = (List<Vector2>)typeof(BaseCharacter).GetField("position", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(character);
+        StringBuilder board = new StringBuilder();
+        for (int row = 0; row < 11; row++)
+        {
+            board.Append("  |");
+            for (int col = 0; col < 14; col++)
+            {
+                Vector2 position = LevelManager.ConvertCoordinate(row, col);
+                Field field = fields.GetField(position);
+                if (crate.Contains(position))
+                    board.Append('#');
+                else if (field == null || !field.transform.gameObject.activeInHierarchy)
+                    board.Append(' ');
+                else
+                    board.Append(LevelManager.ConvertString(field.type));
+            }
+            board.AppendLine("|");
+        }
+        return board.ToString();
+    }
+
+    private static IEnumerable<GameObject> OnScreen()
+    {
+        return EngineHost.SceneObjects.Where(go => go.activeInHierarchy && IsOnScreen(go));
+    }
+
+    private static bool IsOnScreen(GameObject go)
+    {
+        Vector3 point = Camera.main.WorldToScreenPoint(go.transform.position);
+        return point.x >= 0 && point.x <= Screen.width && point.y >= 0 && point.y <= Screen.height;
+    }
+}
