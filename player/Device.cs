@@ -106,6 +106,9 @@ public static class Device
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
             if (text.enabled && !string.IsNullOrEmpty(text.text) && IsOnScreen(text.gameObject))
                 screen.AppendLine("  " + text.name + ": " + text.text.Replace("\n", " / "));
+        foreach (LevelPreview preview in UnityEngine.Object.FindObjectsOfType<LevelPreview>())
+            if (preview.level != null && IsOnScreen(preview.gameObject))
+                screen.AppendLine("  " + preview.name + ": level " + preview.level.Id + (preview.locked ? " (locked)" : string.Empty));
         if (Master.Stage == Stage.Level || Master.Stage == Stage.LevelEditor)
             screen.Append(Board());
         foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>())

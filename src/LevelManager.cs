@@ -305,7 +305,7 @@ public class LevelManager : Singleton<LevelManager>, IStage
         // A level already kept on the device keeps its likes, saves and reports.
         int id = result.Key["ID"].AsInt;
         downloadedLevel = customLevels.Concat(downloadedAndUnsavedLevels).FirstOrDefault(lvl => lvl.Id == id)
-                          ?? new CustomLevel(result.Key["LevelString"].Value) { Id = id, CrateType = result.Key["CrateType"].AsInt };
+                          ?? new CustomLevel(result.Key["LevelString"].Value) { Id = id, CrateType = result.Key["CrateType"].AsInt, isUploaded = true };
         downloadedLevel.bestMoves = result.Key["BestMoves"].AsInt;
         downloadedLevel.likes = result.Key["Likes"].AsInt;
         downloadedLevel.saves = result.Key["Saves"].AsInt;

@@ -34,6 +34,24 @@ public static class Sandbox
         }
     }
 
+    /// <summary>
+    /// Runs the scenario with a level server stand-in of its own, seeded as on a fresh start.
+    /// </summary>
+    public static void RunWithServer(CrossAppDomainDelegate scenario, string minVersion = "1.0", string dataFolder = null)
+    {
+        int port = FreePort();
+        LevelServer.Server server = new LevelServer.Server(port, minVersion, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "levels.json"));
+        server.Start();
+        try
+        {
+            Run(scenario, dataFolder, "http://127.0.0.1:" + port);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
     private static void RunScenario()
     {
         try
