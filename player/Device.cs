@@ -118,15 +118,14 @@ public static class Device
     }
 
     /// <summary>
-    /// The board as the grid of the level strings: d plain, i ice, s start, e end, p place, w switch, # the crate.
+    /// The board as the grid of the level strings: d plain, i ice, s start, e end, p place, w switch, # the crate,
+    /// g the ghost crate of a hint.
     /// </summary>
     private static string Board()
     {
         FieldManager fields = CharacterManager.instance.fieldManager;
-        List<Vector2> crate = new List<Vector2>();
-        InteractiveCharacter character = CharacterManager.instance.character;
-        if (character != null && character.gameObject.activeSelf)
-            crate = (List<Vector2>)typeof(BaseCharacter).GetField("position", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(character);
+        List<Vector2> crate = Footprint(CharacterManager.instance.character);
+        List<Vector2> ghost = Footprint(UnityEngine.Object.FindObjectsOfType<AICrate>().FirstOrDefault(ai => ai.transform.parent == LevelManager.instance.levelParent));
         StringBuilder board = new StringBuilder();
         for (int row = 0; row < 11; row++)
         {
@@ -137,6 +136,8 @@ public static class Device
                 Field field = fields.GetField(position);
                 if (crate.Contains(position))
                     board.Append('#');
+                else if (ghost.Contains(position))
+                    board.Append('g');
                 else if (field == null || !field.transform.gameObject.activeInHierarchy)
                     board.Append(' ');
                 else
@@ -145,6 +146,13 @@ public static class Device
             board.AppendLine("|");
         }
         return board.ToString();
+    }
+
+    private static List<Vector2> Footprint(BaseCharacter crate)
+    {
+        if (crate == null || !crate.gameObject.activeInHierarchy)
+            return new List<Vector2>();
+        return (List<Vector2>)typeof(BaseCharacter).GetField("position", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(crate);
     }
 
     private static IEnumerable<GameObject> OnScreen()
