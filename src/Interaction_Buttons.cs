@@ -38,7 +38,7 @@ public class Interaction_Buttons : MonoBehaviour
         trigger = false;
     }
 
-    private void Wake()
+    private void Awake()
     {
         GetComponent<Renderer>().enabled = true;
     }

@@ -111,6 +111,7 @@ public class MenuManager : Singleton<MenuManager>
                 break;
             case SignType.no_ads:
                 Dialog dialog = MDStore.NoAdsDialog;
+                dialog.SuccessCallback = () => HideSign(SignType.no_ads);
                 MDStoreHandler.instance.StartStoreDialog(dialog, MDStore.GetItemIDFromDialog(DialogType.STORE_ADFREE));
                 break;
         }

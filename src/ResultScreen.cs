@@ -183,8 +183,8 @@ public class ResultScreen : BaseWindow {
 	}
 
 	public void DialogSuccess() {
-		// Passes false, so after a purchase the buy button stays shown and the heart stays hidden.
-		SetNoAdsButton(false);
+		// After a purchase the heart shows and the buy button hides.
+		SetNoAdsButton(true);
 	}
 
 	/// <summary>

@@ -214,9 +214,8 @@ public class SkinManager : Singleton<SkinManager>
 	{		
 		for (int i = 0; i < LevelManager.instance.standardLevels.Length; i++)
 		{
-			// A level blocks the unlock only when it is uncompleted and has at most one stamp. For
-			// example, an uncompleted level with 2 stamps does not block.
-			if(LevelManager.instance.standardLevels[i].Exists(lvl => !lvl.isCompleted && lvl.stampsReceived <= 1))
+			// A level blocks the unlock when it is not completed or has at most one stamp (Accepted).
+			if(LevelManager.instance.standardLevels[i].Exists(lvl => !lvl.isCompleted || lvl.stampsReceived <= 1))
 				return false;
 		}
 		return true;
@@ -233,9 +232,8 @@ public class SkinManager : Singleton<SkinManager>
 
 	public bool CheckForCompletedCustom ()
 	{
-		// The two lists are counted separately. Three completions in one list and two in the other
-		// do not reach 5.
-		if (LevelManager.instance.customLevels.FindAll(lvl => lvl.isCompleted && !lvl.selfMade).Count >= 5 ||
+		// A level is in one of the two lists, so the completions of both add up.
+		if (LevelManager.instance.customLevels.FindAll(lvl => lvl.isCompleted && !lvl.selfMade).Count +
 		    LevelManager.instance.downloadedAndUnsavedLevels.FindAll(lvl => lvl.isCompleted && !lvl.selfMade).Count >= 5)
 			return true;
 		

@@ -115,20 +115,25 @@ public class ShopTests
         Assert.True(skins[0].IsSkinAcquired());
         Assert.False(skins.Skip(1).Any(skin => skin.IsSkinAcquired()));
 
-        // Completed standard levels with one stamp keep the skin locked; every level with two or more opens it.
+        // All standard levels completed, but one only Accepted, keeps the skin locked; Superior opens it.
         foreach (Level level in LevelManager.instance.standardLevels.SelectMany(levels => levels))
-            level.stampsReceived = 1;
-        Assert.False(SkinManager.instance.CompleteAllLevelsCheck());
-        foreach (Level level in LevelManager.instance.standardLevels.SelectMany(levels => levels))
+        {
+            level.isCompleted = true;
             level.stampsReceived = 2;
+        }
+        LevelManager.instance.standardLevels[2][5].stampsReceived = 1;
+        Assert.False(SkinManager.instance.CompleteAllLevelsCheck());
+        LevelManager.instance.standardLevels[2][5].stampsReceived = 2;
         Assert.True(SkinManager.instance.CompleteAllLevelsCheck());
 
-        // Five completed custom levels of others, counted per list; fifty likes on an own level.
-        for (int i = 0; i < 4; i++)
+        // Five completed custom levels of others, saved or not; an own level does not count; fifty likes on an
+        // own level.
+        for (int i = 0; i < 3; i++)
             LevelManager.instance.customLevels.Add(new CustomLevel { isCompleted = true });
+        LevelManager.instance.customLevels.Add(new CustomLevel { isCompleted = true, selfMade = true });
         LevelManager.instance.downloadedAndUnsavedLevels.Add(new CustomLevel { isCompleted = true });
         Assert.False(SkinManager.instance.CheckForCompletedCustom());
-        LevelManager.instance.customLevels.Add(new CustomLevel { isCompleted = true });
+        LevelManager.instance.downloadedAndUnsavedLevels.Add(new CustomLevel { isCompleted = true });
         Assert.True(SkinManager.instance.CheckForCompletedCustom());
         LevelManager.instance.customLevels.Add(new CustomLevel { selfMade = true, likes = 49 });
         Assert.False(SkinManager.instance.GetLikes());
@@ -169,6 +174,13 @@ public class ShopTests
         Sandbox.Do("tap Dialog Button", "wait 7");
         Assert.Equal(0, StoreInventory.GetItemBalance(MDStore.NO_ADS_LTVG.ItemId));
         Assert.True(EngineHost.Find("NoAds Button"));
+
+        // Bought while the store dialog waits, the heart replaces the button.
+        Sandbox.Do("tap NoAds Button", "wait 1", "tap Dialog Button", "wait 1");
+        StoreInventory.GiveItem(MDStore.NO_ADS_LTVG.ItemId, 1);
+        Sandbox.Do("wait 1");
+        Assert.False(EngineHost.Find("NoAds Button"));
+        Assert.True(EngineHost.Find("Heart And Text"));
     }
 
     [Fact]
