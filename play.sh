@@ -10,4 +10,5 @@ dotnet build stubs/LevelServer/LevelServer.csproj -v q -nologo >/dev/null
 mono stubs/LevelServer/bin/Debug/net48/LevelServer.exe --port "$port" &
 server=$!
 trap 'kill $server 2>/dev/null || true' EXIT
+for i in $(seq 100); do (echo > "/dev/tcp/127.0.0.1/$port") 2>/dev/null && break; sleep 0.1; done
 mono player/bin/Debug/net48/Player.exe --server "http://127.0.0.1:$port" "$@"

@@ -102,7 +102,7 @@ public static class Device
         StringBuilder screen = new StringBuilder();
         screen.AppendLine("stage: " + Master.Stage);
         screen.AppendLine("windows: " + string.Join(", ", BaseWindow.activeWindows.Select(window => window.name).Reverse()));
-        screen.AppendLine("buttons: " + string.Join(", ", OnScreen().Where(go => go.name.EndsWith(" Sign") || go.name.EndsWith(" Button") || go.name.EndsWith(" Icon")).Select(go => go.name)));
+        screen.AppendLine("buttons: " + string.Join(", ", OnScreen().Where(IsButton).Select(go => go.name).Distinct()));
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
             if (text.enabled && !string.IsNullOrEmpty(text.text) && IsOnScreen(text.gameObject))
                 screen.AppendLine("  " + text.name + ": " + text.text.Replace("\n", " / "));
@@ -158,6 +158,15 @@ public static class Device
     private static IEnumerable<GameObject> OnScreen()
     {
         return EngineHost.SceneObjects.Where(go => go.activeInHierarchy && IsOnScreen(go));
+    }
+
+    /// <summary>
+    /// Something to tap: it has a collider, and it is not a tile or the area around the windows.
+    /// </summary>
+    private static bool IsButton(GameObject go)
+    {
+        Collider collider = go.GetComponent<Collider>();
+        return collider != null && collider.enabled && go.name != "Field(Clone)" && go != WindowManager.instance.cancelArea;
     }
 
     private static bool IsOnScreen(GameObject go)

@@ -48,7 +48,6 @@ namespace UnityEngine
         public static string ResourcesPath
         {
             get { return resourcesPath; }
-            set { resourcesPath = value; }
         }
 
         /// <summary>

@@ -63,11 +63,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopAllCoroutines()
-        {
-            World.StopCoroutines(this);
-        }
-
         /// <summary>
         /// Calls the method of this behaviour with that name after time seconds of game time.
         /// </summary>

@@ -95,19 +95,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// The material as assigned, possibly shared with other renderers.
-        /// </summary>
-        public Material sharedMaterial
-        {
-            get { return sharedMaterialValue; }
-            set
-            {
-                sharedMaterialValue = value;
-                ownsMaterial = false;
-            }
-        }
-
         public int sortingOrder
         {
             get { return sortingOrderValue; }

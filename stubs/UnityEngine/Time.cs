@@ -18,6 +18,5 @@ namespace UnityEngine
         /// <summary>
         /// Frames run since EngineHost.Reset.
         /// </summary>
-        public static int frameCount { get { return World.Frame; } }
     }
 }

@@ -97,13 +97,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
         /// <summary>
         /// The child with that name; a path "a/b" goes down several levels. Null when there is none.
         /// </summary>

@@ -106,12 +106,12 @@ public class PlayTests
     }
 
     [Fact]
-    public void CompleteLevel()
+    public void LevelComplete()
     {
-        Sandbox.Run(CompleteLevelScenario);
+        Sandbox.Run(LevelCompleteScenario);
     }
 
-    private static void CompleteLevelScenario()
+    private static void LevelCompleteScenario()
     {
         Sandbox.Start();
         EngineHost.Wait(6);
