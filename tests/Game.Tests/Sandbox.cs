@@ -57,6 +57,10 @@ public static class Sandbox
         try
         {
             ((CrossAppDomainDelegate)AppDomain.CurrentDomain.GetData("scenario"))();
+            // An exception in the game's code is logged by the engine as an error.
+            string error = EngineHost.Log.FirstOrDefault(line => line.StartsWith("Error:"));
+            if (error != null)
+                throw new XunitException(error);
         }
         catch (Exception e)
         {
