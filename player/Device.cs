@@ -50,7 +50,7 @@ public static class Device
                 Tap(new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)));
                 return string.Empty;
             case "tapcell":
-                Tap(Camera.main.WorldToScreenPoint(new Vector3(7 - int.Parse(words[1]), 0, int.Parse(words[2]) - 5)));
+                Tap(Camera.main.WorldToScreenPoint(FieldManager.ConvertToVector3(LevelManager.ConvertCoordinate(int.Parse(words[2]), int.Parse(words[1])))));
                 return string.Empty;
             case "swipe":
                 Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);

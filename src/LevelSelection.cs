@@ -37,7 +37,7 @@ public class LevelSelection : Singleton<LevelSelection>, IStage
     public void BuildPreview(int crateType, int page)
     {
         this.crateType = crateType;
-        this.page = Mathf.Clamp(page, 0, PageCount() - 1);
+        this.page = Mathf.Clamp(page, 0, PageCount(LevelManager.instance.GetLevelArray<Level>(crateType).Count) - 1);
         PlayerPrefs.SetInt("LastPreviewPage:" + Mathf.Abs(crateType), this.page);
         if (selection.gameObject.activeInHierarchy)
             ShowPage();
@@ -52,9 +52,8 @@ public class LevelSelection : Singleton<LevelSelection>, IStage
         Previewer.instance.GoToStageHorizontal(Stage.LevelSelection);
     }
 
-    private int PageCount()
+    private int PageCount(int levelCount)
     {
-        int levelCount = LevelManager.instance.GetLevelArray<Level>(crateType).Count;
         return Mathf.Max(1, Mathf.CeilToInt(levelCount / (float)previews.Length));
     }
 
@@ -70,8 +69,8 @@ public class LevelSelection : Singleton<LevelSelection>, IStage
                 previews[i].Show(crateType, index, crateType > 0 && LevelManager.instance.IsLevelLocked(crateType, index));
         }
         previousPage.SetActive(page > 0);
-        nextPage.SetActive(page < PageCount() - 1);
-        pageText.SetText("Page " + (page + 1) + "/" + PageCount());
+        nextPage.SetActive(page < PageCount(levelCount) - 1);
+        pageText.SetText("Page " + (page + 1) + "/" + PageCount(levelCount));
     }
 
     private void OnTap(TouchData touchData)

@@ -53,7 +53,7 @@ public class ProgressTests
 
     private static void CoroutineTestScene()
     {
-        EngineHost.Reset((string)System.AppDomain.CurrentDomain.GetData("data"));
+        Sandbox.NewWorld();
         PlayerScene.BuildCoroutineTest();
         EngineHost.Wait(0.5f);
         string[] queue = { "Log: Test routine started!", "Log: Routine 1", "Log: Routine 1 end", "Log: Routine 2", "Log: Routine 2 end", "Log: Routine 3", "Log: Routine 3 end" };
@@ -64,7 +64,7 @@ public class ProgressTests
 
     private static void InterpolationTestScene()
     {
-        EngineHost.Reset((string)System.AppDomain.CurrentDomain.GetData("data"));
+        Sandbox.NewWorld();
         PlayerScene.BuildInterpolationTest();
         EngineHost.Step();
         Sandbox.Do("key Space", "wait 1");

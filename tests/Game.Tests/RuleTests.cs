@@ -15,7 +15,7 @@ public class RuleTests
 
     private static void CratesTipByTheirSizeScenario()
     {
-        EngineHost.Reset((string)System.AppDomain.CurrentDomain.GetData("data"));
+        Sandbox.NewWorld();
         BaseCharacter crate = new GameObject("Crate").AddComponent<BaseCharacter>();
         Vector3 medium = new Vector3(1, 2, 1);
         List<Vector2> standing = new List<Vector2> { Vector2.zero };
@@ -54,7 +54,7 @@ public class RuleTests
 
     private static void StampsScenario()
     {
-        EngineHost.Reset((string)System.AppDomain.CurrentDomain.GetData("data"));
+        Sandbox.NewWorld();
         Level level = new Level(7, 1, 20, true, "s,e;");
         Assert.Equal(3, Complete(level, 20));
         Assert.Equal(2, Complete(level, 30));

@@ -89,10 +89,18 @@ public static class Sandbox
     /// </summary>
     public static void Start(bool firstStart = false)
     {
-        EngineHost.Reset((string)AppDomain.CurrentDomain.GetData("data"));
+        NewWorld();
         if (!firstStart && PlayerPrefs.GetInt("FirstPlay", 0) == 0)
             PlayerPrefs.SetInt("FirstPlay", 1);
         PlayerScene.Build((string)AppDomain.CurrentDomain.GetData("server"));
+    }
+
+    /// <summary>
+    /// Inside a scenario: an empty world on the sandbox's data folder.
+    /// </summary>
+    public static void NewWorld()
+    {
+        EngineHost.Reset((string)AppDomain.CurrentDomain.GetData("data"));
     }
 
     /// <summary>
