@@ -94,12 +94,20 @@ public static class Device
     }
 
     /// <summary>
-    /// The stage, the open windows, the signs, the texts on the screen, the board of a level and the sounds
-    /// playing.
+    /// The GUI labels; in the game the stage, the open windows, the signs, the texts on the screen, the board of a
+    /// level and the sounds playing, in a developers' test scene the objects on the screen and where they are.
     /// </summary>
     public static string Look()
     {
         StringBuilder screen = new StringBuilder();
+        foreach (string label in EngineHost.GuiLabels)
+            screen.AppendLine("label: " + label);
+        if (UnityEngine.Object.FindObjectOfType<Master>() == null)
+        {
+            foreach (GameObject go in OnScreen().Where(go => go.GetComponent<Renderer>() != null))
+                screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "  {0} at ({1:0.00}, {2:0.00}, {3:0.00})", go.name, go.transform.position.x, go.transform.position.y, go.transform.position.z));
+            return screen.Length > 0 ? screen.ToString() : "The screen shows nothing.";
+        }
         screen.AppendLine("stage: " + Master.Stage);
         screen.AppendLine("windows: " + string.Join(", ", BaseWindow.activeWindows.Select(window => window.name).Reverse()));
         screen.AppendLine("buttons: " + string.Join(", ", OnScreen().Where(IsButton).Select(go => go.name).Distinct()));
@@ -169,8 +177,13 @@ public static class Device
         return collider != null && collider.enabled && go.name != "Field(Clone)" && go != WindowManager.instance.cancelArea;
     }
 
+    /// <summary>
+    /// In front of the main camera; with no camera nothing is drawn.
+    /// </summary>
     private static bool IsOnScreen(GameObject go)
     {
+        if (Camera.main == null)
+            return false;
         Vector3 point = Camera.main.WorldToScreenPoint(go.transform.position);
         return point.x >= 0 && point.x <= Screen.width && point.y >= 0 && point.y <= Screen.height;
     }

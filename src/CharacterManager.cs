@@ -165,6 +165,7 @@ public class CharacterManager : Singleton<CharacterManager>
     public void Restart()
     {
         LockInput();
+        Snow.instance.SnowEvent -= RestartCharacter;
         Snow.instance.SnowEvent += RestartCharacter;
         Snow.instance.Play(1f, 1f);
     }
@@ -178,6 +179,7 @@ public class CharacterManager : Singleton<CharacterManager>
         // Each handler removes itself before the next stage is subscribed, so a later snow play
         // will not restart the character again.
         Snow.instance.SnowEvent -= RestartCharacter;
+        Snow.instance.SnowEventLate -= SpawnCharacter;
         Snow.instance.SnowEventLate += SpawnCharacter;
     }
 

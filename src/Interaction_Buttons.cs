@@ -38,7 +38,7 @@ public class Interaction_Buttons : MonoBehaviour
         trigger = false;
     }
 
-    private void Awake()
+    private void Wake()
     {
         GetComponent<Renderer>().enabled = true;
     }

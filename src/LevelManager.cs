@@ -156,7 +156,9 @@ public class LevelManager : Singleton<LevelManager>, IStage
     public void SetupLevel(int level, Level setupLevel)
     {
         this.level = level;
+        // Only the setup right after its download plays a level as an online one.
         RandomLevels = setupLevel == downloadedLevel;
+        downloadedLevel = null;
         if (level > 0 && !(setupLevel is CustomLevel))
             sublevel = standardLevels[level - 1].IndexOf(setupLevel);
         else if (setupLevel is CustomLevel)
@@ -228,6 +230,9 @@ public class LevelManager : Singleton<LevelManager>, IStage
     /// </summary>
     public void ClearLevel()
     {
+        // A restart still behind the snow spawns no crate once the level is left.
+        Snow.instance.SnowEvent -= CharacterManager.instance.RestartCharacter;
+        Snow.instance.SnowEventLate -= CharacterManager.instance.SpawnCharacter;
         CharacterManager.instance.KillCharacter();
         CharacterManager.instance.fieldManager.DestroyFields();
         if (OnLevelDestroy != null)

@@ -211,6 +211,14 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// The texts of the labels drawn by the last frame's OnGUI.
+        /// </summary>
+        public static IEnumerable<string> GuiLabels
+        {
+            get { return GUI.Labels; }
+        }
+
+        /// <summary>
         /// The app quits: PlayerPrefs are saved.
         /// </summary>
         public static void Quit()

@@ -287,10 +287,13 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The immediate-mode GUI; there is no screen to draw on or click.
+    /// The immediate-mode GUI; there is no screen to draw on or click, so the labels of the last OnGUI pass are kept
+    /// for the host to read.
     /// </summary>
     public static class GUI
     {
+        internal static readonly List<string> Labels = new List<string>();
+
         /// <summary>
         /// A button; never clicked, so false.
         /// </summary>
@@ -300,10 +303,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A label; nothing to draw on.
+        /// A label, kept as its text.
         /// </summary>
         public static void Label(Rect position, string text)
         {
+            Labels.Add(text);
         }
     }
 }

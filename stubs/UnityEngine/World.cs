@@ -347,6 +347,7 @@ namespace UnityEngine
             CurrentPhase = Phase.Invokes;
             RunInvocations();
             CurrentPhase = Phase.OnGUI;
+            GUI.Labels.Clear();
             SendAll(Message.OnGUI);
             CurrentPhase = Phase.Destroy;
             DestroyPending();

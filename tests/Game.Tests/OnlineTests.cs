@@ -86,6 +86,9 @@ public class OnlineTests
         Sandbox.Do("tap Menu Sign", "wait 2", "tap Custom Crate", "wait 2", "tap Preview 2", "wait 2");
         Assert.Equal(2000002, LevelManager.instance.CurrentLevel.Id);
         Assert.Equal(Stage.Level, Master.Stage);
+        // From the page a saved online level plays as a custom one, and its win goes back to the page.
+        Assert.False(LevelManager.instance.RandomLevels);
+        Assert.False(EngineHost.Find("Heart Icon"));
     }
 
     [Fact]

@@ -147,12 +147,15 @@ public class PlayTests
     {
         Sandbox.Start();
         EngineHost.Wait(6);
-        Sandbox.Do("tap Small Crate", "wait 1", "tap Preview 1", "wait 2", "swipe left", "wait 1", "tap Restart Button", "wait 4");
+        Sandbox.Do("tap Small Crate", "wait 1", "tap Preview 1", "wait 2", "swipe left", "wait 1", "tap Restart Button", "wait 0.5", "tap Restart Button", "wait 4");
         Assert.Equal(0, CharacterManager.instance.moves);
         Assert.Equal(new[] { StartTile() }, Footprint());
+        Assert.Single(Crates());
+        Assert.Empty(Playing(AudioType.Storm));
 
-        Sandbox.Do("tap Menu Sign", "wait 2");
+        Sandbox.Do("tap Restart Button", "wait 0.5", "tap Menu Sign", "wait 4");
         Assert.Equal(Stage.Menu, Master.Stage);
+        Assert.Empty(Crates());
         foreach (string way in new[] { "tap Small Crate", "tap Editor Crate", "tap Skins Sign" })
         {
             Sandbox.Do(way, "wait 2", "tap Menu Sign", "wait 2");
@@ -177,6 +180,14 @@ public class PlayTests
         Assert.Equal(0f, Source(AudioType.MusicLoop).volume);
         Sandbox.Do("tap Preview 1");
         Assert.Equal(0f, Source(AudioType.HitCrate).volume);
+    }
+
+    /// <summary>
+    /// The player's crates in the scene.
+    /// </summary>
+    private static GameObject[] Crates()
+    {
+        return EngineHost.SceneObjects.Where(go => go.activeInHierarchy && go.GetComponent<InteractiveCharacter>() != null).ToArray();
     }
 
     /// <summary>

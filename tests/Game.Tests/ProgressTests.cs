@@ -1,5 +1,4 @@
 using System.Linq;
-using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
@@ -22,9 +21,13 @@ public class ProgressTests
         EngineHost.Wait(6);
         Sandbox.Do("tap Small Crate", "wait 1", "tap Preview 1", "wait 2", "swipe left", "wait 1", "swipe right", "wait 1", "swipe up", "wait 1", "swipe up", "wait 4");
         Sandbox.Do("tap Menu Sign", "wait 2", "link 2000001", "wait 3", "tap Menu Sign", "wait 2");
+        // An uploaded level unlocks the Postman skin.
+        Sandbox.Do("tap Editor Crate", "wait 2", "tap Start Tile", "tapcell 3 5", "tap Default Tile", "tapcell 4 5", "tapcell 5 5", "tapcell 6 5", "tapcell 7 5", "tap End Tile", "tapcell 8 5", "tap Play Sign", "wait 2");
+        for (int i = 0; i < 5; i++)
+            Sandbox.Do("swipe right", "wait 1");
+        Sandbox.Do("wait 1", "tap Upload Sign", "wait 2", "tap Menu Sign", "wait 2");
         Sandbox.Do("tap Editor Crate", "wait 2", "tap Start Tile", "tapcell 5 5", "tap Menu Sign", "wait 2");
-        StoreInventory.GiveItem("metal", 1);
-        Sandbox.Do("tap Skins Sign", "wait 2", "tap Skin Crate(Clone)#2", "wait 1", "tap Select Button", "tap Settings Button", "wait 1", "tap Music Toggle", "wait 1");
+        Sandbox.Do("tap Skins Sign", "wait 2", "tap Skin Crate(Clone)#4", "wait 1", "tap Select Button", "tap Settings Button", "wait 1", "tap Music Toggle", "wait 1");
         EngineHost.Quit();
     }
 
@@ -37,8 +40,9 @@ public class ProgressTests
         Assert.Equal(new[] { 3, 4 }, new[] { first.stampsReceived, first.selfBestMoves });
         Assert.False(LevelManager.instance.IsLevelLocked(1, 3));
         Assert.True(LevelManager.instance.IsLevelLocked(1, 4));
-        Assert.Equal(2000001, LevelManager.instance.customLevels.Single().Id);
-        Assert.Equal("metal", SkinManager.instance.selectedSkinBundle.skinID);
+        Assert.Equal(2000001, LevelManager.instance.customLevels.First().Id);
+        Assert.True(LevelManager.instance.customLevels.Last().selfMade);
+        Assert.Equal("postman", SkinManager.instance.selectedSkinBundle.skinID);
         Assert.Equal(0f, AudioManager.musicVolume);
         Sandbox.Do("tap Editor Crate", "wait 2");
         Assert.Equal(FieldType.Start, CharacterManager.instance.fieldManager.GetField(LevelManager.ConvertCoordinate(5, 5)).type);
@@ -60,20 +64,18 @@ public class ProgressTests
         Assert.Equal(queue, EngineHost.Log);
         EngineHost.Wait(1);
         Assert.Equal(new[] { "Log: Test routine ended!", "Log: Routine 1", "Log: Routine 1 end" }, EngineHost.Log.Skip(queue.Length));
+        Assert.Equal("The screen shows nothing.", Device.Look());
     }
 
     private static void InterpolationTestScene()
     {
         Sandbox.NewWorld();
         PlayerScene.BuildInterpolationTest();
-        EngineHost.Step();
-        Sandbox.Do("key Space", "wait 1");
-        GameObject[] objects = EngineHost.SceneObjects.Where(go => go.name == "Ball(Clone)").ToArray();
-        Assert.Equal(3, objects.Length);
-        Assert.All(objects, go => Assert.True(go.transform.position.y > 0.5f));
-        Assert.Equal(new[] { 0f, 1.5f, 3f }, objects.Select(go => go.transform.position.x));
-        Sandbox.Do("key M", "wait 3");
-        Assert.Contains("Log: tIsClamped is:False", EngineHost.Log);
-        Assert.InRange(objects[0].transform.position.y, 1.9f, 1.99f);
+        Sandbox.Do("key Space", "wait 3");
+        Assert.Equal(new[] { "label: Time: 1.1", "label: clampedTime: 1", "  Ball(Clone) at (0.00, 2.00, 0.00)", "  Ball(Clone) at (1.50, 2.00, 0.00)", "  Ball(Clone) at (3.00, 2.00, 0.00)", "" }, Device.Look().Split('\n'));
+
+        // Unclamped, the curves run on past the end.
+        Sandbox.Do("key M", "key Space", "wait 3");
+        Assert.Equal(new[] { "  Ball(Clone) at (0.00, 1.94, 0.00)", "  Ball(Clone) at (1.50, 2.00, 0.00)", "  Ball(Clone) at (3.00, 2.07, 0.00)", "" }, Device.Look().Split('\n').Skip(2));
     }
 }

@@ -11,7 +11,7 @@ namespace Soomla.Store
     public static class SoomlaStore
     {
         /// <summary>
-        /// Registers the goods of the assets, reads the saved balances, fills the market prices
+        /// Registers the goods of the assets, fills the market prices
         /// and raises StoreEvents.OnSoomlaStoreInitialized.
         /// </summary>
         public static void Initialize(IStoreAssets storeAssets)
