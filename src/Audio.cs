@@ -128,7 +128,8 @@ public class Audio
 	}
 	public void FadeOut()
 	{
-		fadeOut = true;
+		// Only a fade that runs leaves the volume to the fade coroutine.
+		fadeOut = gameObject.activeSelf;
 		if(gameObject.activeSelf)
 			AudioClips.instance.StartCoroutine(FadeOutCoroutine(this));
 	}
@@ -143,7 +144,7 @@ public class Audio
 		}
 		audio.source.volume = 0;
 		audio.Stop();
-		// fadeOut is never reset here, so later Play calls keep leaving the volume unchanged.
+		audio.fadeOut = false;
 		audio.breakFade = false;
 	}
 

@@ -8,14 +8,17 @@ public class AudioManager : Singleton<AudioManager> {
 		private AudioSource audioSource;
 		private AudioGroup audioGroup;
 		private GameObject gameObject;
-		public Audio(AudioSource audioSource, AudioGroup audioGroup, GameObject gameObject){
+		private float volumeModifier;
+		public Audio(AudioSource audioSource, AudioGroup audioGroup, GameObject gameObject, float volumeModifier = 1){
 			this.audioSource = audioSource;
 			this.audioGroup = audioGroup;
 			this.gameObject = gameObject;
+			this.volumeModifier = volumeModifier;
 		}
 		public AudioSource GetAudioSource{get{return this.audioSource;}}
 		public AudioGroup GetAudioGroup{get{return this.audioGroup;}}
 		public GameObject GetGameObject{get{return this.gameObject;}}
+		public float GetVolumeModifier{get{return this.volumeModifier;}}
 
 	}
 
@@ -99,7 +102,7 @@ public class AudioManager : Singleton<AudioManager> {
             source.pitch = pitch;
             source.Play();
 
-            Audio Audiosource = new Audio(source, audioGroup, gameObject);
+            Audio Audiosource = new Audio(source, audioGroup, gameObject, volumeModifier);
 
             instance.sources.Add(Audiosource);
 
@@ -218,9 +221,7 @@ public class AudioManager : Singleton<AudioManager> {
         {
             if (sources[i].GetAudioGroup.GetAudioTag == tag)
             {
-                // This ignores volumeModifier from Play, so sounds that used it jump back to the
-                // group volume.
-                sources[i].GetAudioSource.volume = sources[i].GetAudioGroup.Volume * volume;
+                sources[i].GetAudioSource.volume = sources[i].GetAudioGroup.Volume * volume * sources[i].GetVolumeModifier;
             }
         }
     }

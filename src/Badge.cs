@@ -81,6 +81,7 @@ public class Badge : MonoBehaviour {
 	}
 
 	public void CleanUp(){
+		StopAllCoroutines();
 		for (int i = 0; i < star.Length; i++)
 		{
 			/// Ensuring all gameobject become inactive

@@ -126,8 +126,8 @@ public class BaseCharacter : MonoBehaviour
     IEnumerator SkinColorRotator(int startColor)
     {
         float t = 0;
-        // Start colour follows the skin index: 0 red, 1 green, anything else blue.
-        Color clr = startColor == 0 ? Color.red : (startColor == 1 ? Color.green : Color.blue);
+        // Start colour is the one the first fade starts from: 0 red, 1 blue, anything else green.
+        Color clr = startColor == 0 ? Color.red : (startColor == 1 ? Color.blue : Color.green);
         int curColor = startColor;
 
         while (true)
@@ -219,8 +219,9 @@ public class BaseCharacter : MonoBehaviour
 
 	public Vector3 GetBottomPosition()
 	{
-		// Bottom centre of the crate in world space, based on the downVec from the latest
-		// GetOffset call.
+		// Bottom centre of the crate in world space; downVec is taken again for the tiles the crate
+		// covers now.
+		GetOffset (Directions.Up, position);
 		return transform.parent.TransformPoint (downVec + transform.localPosition);
 	}
 

@@ -29,8 +29,8 @@ public class CameraButton : MonoBehaviour {
         gameObject.SetActive(!(PlayerPrefs.GetInt("FirstPlay") == 0));
         bool outsideLevelSelection = (toStage == Stage.LevelSelection ? false : true);
         // The button only moves when its state actually flips, so repeated stage changes do not
-        // restart the slide.
-        if (currentState != outsideLevelSelection) {
+        // restart the slide. A hidden button keeps its state and place until it is shown.
+        if (currentState != outsideLevelSelection && gameObject.activeSelf) {
             StartCoroutine(MoveButton(!currentState));
             currentState = !currentState;
         }
@@ -51,6 +51,7 @@ public class CameraButton : MonoBehaviour {
             yield return new WaitForFixedUpdate();
             t += Time.fixedDeltaTime;
         }
+        transform.localPosition = toPosition;
     }
 
 }

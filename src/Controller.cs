@@ -11,6 +11,7 @@ public class Controller : MonoBehaviour
     private void Awake()
     {
         instance = this;
+        position = transform.position;
     }
 
     public void Move(Directions dir)

@@ -102,12 +102,16 @@ public class CustomLevel : Level {
             }
             KeyValuePair<JSONNode, bool> result = (KeyValuePair<JSONNode, bool>) requestIE.Current;
             liked.Set(likeStatus, result.Value);
-            if (callback != null) {
-                callback(likeStatus);
-            }
-            SaveLevel();
             liked.IsUploading = false;
+        } else {
+            // Already in sync, so the local value is set without a request.
+            liked.Set(likeStatus, false);
         }
+
+        if (callback != null) {
+            callback(likeStatus);
+        }
+        SaveLevel();
 
     }
 
@@ -155,12 +159,16 @@ public class CustomLevel : Level {
             Debug.Log("Key: " + result.Key);
             Debug.Log("Value: " + result.Value);
             reported.Set(reportStatus, result.Value);
-            if (callback != null) {
-                callback(reportStatus);
-            }
-            SaveLevel();
             reported.IsUploading = false;
+        } else {
+            // Already in sync, so the local value is set without a request.
+            reported.Set(reportStatus, false);
         }
+
+        if (callback != null) {
+            callback(reportStatus);
+        }
+        SaveLevel();
     }
     
     public IEnumerator UploadEditorLevel(bool fromEditor = false, Action<int> callback = null) {

@@ -94,8 +94,9 @@ public class DialogScreen : BaseWindow {
     /// </summary>
     /// <param name="dialog">The dialog to display.</param>
     public void StartDialog(Dialog dialog) {
-        // An update request reads _activeDialog without a null check, so it must only be sent
-        // while a dialog is showing.
+        // With no dialog showing, an update request is shown as a fresh dialog.
+        if (_activeDialog == null)
+            dialog.UpdatePreviesDialog = false;
         if (dialog.UpdatePreviesDialog && !_activeDialog.Updatable) {
             Debug.LogError("Active Dialog is not updatable!");
             DebugConsole.instance.Log("Active Dialog is not updatable!");

@@ -131,8 +131,8 @@ public class IconHandler : MonoBehaviour {
 						PlayerPrefs.SetInt("AutoSaveCurrentLevel", 1);
                     }
 
-					// The sprite and sound change at once. ClickSucceded later overwrites clicked
-					// with the server's result, but the sprite is not redrawn then.
+					// The sprite and sound change at once. ClickSucceded later sets clicked and the
+					// sprite to the uploaded state.
 					clicked = !clicked;
 					StartCoroutine(currentLevel.UploadStar (clicked, ClickSucceded));
 				}else if(iconType == IconType.Report){
@@ -159,6 +159,7 @@ public class IconHandler : MonoBehaviour {
     private void ClickSucceded(bool state){
         if (iconType == IconType.Heart || iconType == IconType.Star || iconType == IconType.Report){
             clicked = state;
+            ShowSprite(clicked);
         }
     }
 

@@ -14,6 +14,7 @@ public class LoaderAnimationManager : MonoBehaviour {
 	{
 		playLoader = true;
 		gameObject.SetActive(true);
+		StopAllCoroutines();
 		StartCoroutine(LoadRoutine());
 	}
 

@@ -61,8 +61,8 @@ public class MovesText : Singleton<MovesText> {
     }
 
 	public IEnumerator WaitForMove(){
-		// This subscription is never removed, so each first-play stage change adds another
-		// handler. Once set, characterMoved is never reset.
+		characterMoved = false;
+		Singleton<CharacterManager>.instance.MoveEvent -= CharacterMoved;
 		Singleton<CharacterManager>.instance.MoveEvent += CharacterMoved;
 		yield return new WaitForSeconds (5);
 
@@ -117,13 +117,11 @@ public class MovesText : Singleton<MovesText> {
         }
     }
 
-    /// <summary>
-    /// bestTextbox is enabled in Show but never disabled here.
-    /// </summary>
     public void Hide()
     {
         copyIcon.SetActive(false);
         txt.enabled = false;
+        bestTextbox.enabled = false;
         levelTitel.enabled = false;
         yourBestMoves.enabled = false;
     }

@@ -204,6 +204,7 @@ public class ResultScreen : BaseWindow {
 		continueText.text = string.Empty;
 		tapHereToText.text = string.Empty;
 		completedStamp.gameObject.SetActive (false);
+		completedStamp = availableStamps [stampCount - 1];
 		// The stamp starts at startScale so PlaceStamp can shrink it to endScale.
 		completedStamp.transform.localScale = Vector3.one * startScale;
 		completedStamp.transform.rotation = completeStampInitialRotation;
@@ -392,13 +393,12 @@ public class ResultScreen : BaseWindow {
 
 		//fade in
 		while(t < flashInDuration){
-			// t carries over into the fade-out, so the fade-out covers t from 0.2 to 0.4, which is
-			// 0.2s, not 0.4s.
 			flash.color = Color.Lerp(flashStartColor, flashEndColor, Master.SmoothStep(t/flashInDuration));
 			t+=Time.fixedDeltaTime;
 			yield return new WaitForFixedUpdate();
 		}
 		flash.color = flashEndColor;
+		t = 0.00001f;
 
 		//fade out
 		while(t < flashOutDuration){

@@ -128,7 +128,7 @@ public class SkinPreviewer : Singleton<SkinPreviewer>, IStage
 
 		for (int i = 0; i < skinPlatformPreview.Length; i++) 
 		{
-			skinPlatformPreview[i].gameObject.AddComponent<BoxCollider>().size  = new Vector3(1, i , 1);
+			skinPlatformPreview[i].gameObject.AddComponent<BoxCollider>().size  = new Vector3(1, i + 1, 1);
 			skinPlatformPreview[i].characterType = BaseCharacter.CharacterType.Preview;
 		}
 

@@ -30,7 +30,9 @@ public class SocialMediaShareHandler
 		Texture2D screenShot = new Texture2D (imageWidth, imageHeight, TextureFormat.RGB24, false);
 		screenShot.ReadPixels (new Rect (0, 0, imageWidth, imageHeight), 0, 0);
 		screenShot.Apply ();
-		return screenShot.EncodeToPNG ();
+		byte[] png = screenShot.EncodeToPNG ();
+		UnityEngine.Object.Destroy (screenShot);
+		return png;
 	}
 
 	public static string GetMessage ()

@@ -117,6 +117,8 @@ public class TitleHolder : Singleton<TitleHolder> {
     {
         // Starting just above zero avoids a first lerp step with a factor of exactly zero.
         float t = 0.0001f;
+        // Set at the start, so a stage change during this slide starts the opposite one.
+        isCurrentStateHiding = isHiding;
         Vector2 from;
         Vector2 to;
         if (isHiding)
@@ -140,13 +142,11 @@ public class TitleHolder : Singleton<TitleHolder> {
             yield return new WaitForFixedUpdate();
             t += Time.fixedDeltaTime;
         }
-        if (isHiding)
+        // A show started during this hide keeps the title active.
+        if (isCurrentStateHiding)
         {
-            // Disabling the object ends this coroutine, so the state flag below is set only after
-            // a show finishes, never after a hide.
             gameObject.SetActive(false);
         }
-        isCurrentStateHiding = isHiding;
     }
 
     // ##################################

@@ -64,6 +64,17 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// Stops every coroutine of this behaviour.
+        /// </summary>
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine coroutine in running.ToArray())
+            {
+                World.StopCoroutine(coroutine);
+            }
+        }
+
+        /// <summary>
         /// Calls the method of this behaviour with that name after time seconds of game time.
         /// </summary>
         public void Invoke(string methodName, float time)

@@ -179,6 +179,11 @@ public class OnlineTests
         Assert.Equal(new[] { "DialogScreen" }, BaseWindow.activeWindows.Select(window => window.name));
         Sandbox.Do("tapat 540 100", "wait 1");
         Assert.Empty(BaseWindow.activeWindows);
+        // A failure that comes after the connecting dialog was closed shows on its own.
+        WindowManager.instance.dialogScreen.StartDialog(new Dialog(DialogType.NET_CONN) { Message = "Failed", UpdatePreviesDialog = true });
+        EngineHost.Wait(1);
+        Assert.Equal("Failed", Text("Dialog Text"));
+        Assert.Equal(new[] { "DialogScreen" }, BaseWindow.activeWindows.Select(window => window.name));
     }
 
     private static void OutdatedScenario()
@@ -248,6 +253,9 @@ public class OnlineTests
         Run(level.UploadLike(true, null));
         Assert.True(level.liked.Get());
         Assert.False(level.liked.IsUploaded());
+        // Taken back to the value the server has, the like is in sync again.
+        Run(level.UploadLike(false, null));
+        Assert.True(!level.liked.Get() && level.liked.IsUploaded());
     }
 
     private static void Run(IEnumerator routine)

@@ -34,6 +34,10 @@ public class PlayTests
         Assert.False(HandSwipeTutorial.instance.hand.activeSelf);
         EngineHost.Wait(5);
         Assert.True(HandSwipeTutorial.instance.hand.activeSelf);
+        // Before the first play is recorded the share button stays hidden, also on the level pages.
+        Sandbox.Do("tap Settings Button", "wait 1", "tap GoTo Menu", "wait 2", "tap Small Crate", "wait 2");
+        Assert.Equal(Stage.LevelSelection, Master.Stage);
+        Assert.False(EngineHost.Find("Share Button"));
     }
 
     private static void LaterStart()
@@ -62,6 +66,15 @@ public class PlayTests
     {
         Sandbox.Start();
         EngineHost.Wait(6);
+        // A touch that moves far before it ends is no tap.
+        Vector2 sign = EngineHost.ScreenPoint(EngineHost.Find("Skins Sign"));
+        EngineHost.TouchBegin(sign);
+        EngineHost.Step();
+        EngineHost.TouchMove(sign + new Vector2(0, 700));
+        EngineHost.Step();
+        EngineHost.TouchEnd();
+        EngineHost.Wait(1);
+        Assert.Equal(Stage.Menu, Master.Stage);
         Sandbox.Do("tap Small Crate", "wait 1");
         Assert.Equal(Stage.LevelSelection, Master.Stage);
         Assert.Equal("Page 1/2", EngineHost.Find("Page Text").GetComponent<Text>().text);

@@ -46,11 +46,11 @@ namespace IXVELIX.CameraEffects
 				x *= _magnitude * damper;
 				y *= _magnitude * damper;
 				
-				Camera.main.transform.position = new Vector3(cameraOriginalPosition.x + x, cameraOriginalPosition.y + y, cameraOriginalPosition.z);
+				Camera.main.transform.localPosition = new Vector3(cameraOriginalPosition.x + x, cameraOriginalPosition.y + y, cameraOriginalPosition.z);
 				yield return null;
 			}
 			
-			Camera.main.transform.position = cameraOriginalPosition;
+			Camera.main.transform.localPosition = cameraOriginalPosition;
 			_duration = 0;
 			_magnitude = 0;
 			isShaking = false;

@@ -62,7 +62,8 @@ namespace IXVELIX.Debugging
 
 			if(activeLineRenders.TryGetValue(id, out lineRenderer))
 			{
-				MonoBehaviour.Destroy(lineRenderer);
+				MonoBehaviour.Destroy(lineRenderer.material);
+				MonoBehaviour.Destroy(lineRenderer.gameObject);
 				activeLineRenders.Remove(id);
 			}
 		}
@@ -82,7 +83,7 @@ namespace IXVELIX.Debugging
 
 				lineRenderCamera.transform.forward = camera.transform.forward;
 
-				lineRenderCamera.cullingMask = LayerMask.NameToLayer(lineRenderLayer);
+				lineRenderCamera.cullingMask = 1 << LayerMask.NameToLayer(lineRenderLayer);
 
 				lineRenderCamera.depth = Camera.main.depth-1;
 			}

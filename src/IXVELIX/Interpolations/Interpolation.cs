@@ -22,7 +22,7 @@ namespace IXVELIX.Interpolations
 
 		public static float SmoothStepClamped(float t)
 		{
-			return SmoothStep(t) > 0 ? SmoothStep(t) < 1 ? SmoothStep(t) : 1 : 0;
+			return SmoothStep(Mathf.Clamp01(t));
 		}
 
 		public static float Spring(float t, float factor)

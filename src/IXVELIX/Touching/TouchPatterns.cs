@@ -13,7 +13,7 @@ namespace IXVELIX.Touching
 
 		public static bool Tap(TouchData td)
 		{
-			if(td.Duration < TAP_TIME && td.ended)
+			if(td.Duration < TAP_TIME && td.ended && Vector3.Distance(td.StartPosition, td.LastPosition) <= TAP_MAX_DISTANCE)
 			{
 				if(!Swipe(td))
 				{

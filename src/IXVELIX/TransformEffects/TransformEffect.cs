@@ -298,9 +298,8 @@ namespace IXVELIX.TransformEffects
 				// subT runs from 0 to 1 over the duration. Each frame adds a rotation step; it
 				// does not set an angle, so the total turn depends on frame rate.
 				float subT = t/duration;
-				// The rotation is always around Vector3.forward; the rotationalAxis parameter is
-				// not used here. At subT = 0 the step is -2*(-6)*power = 12*power degrees.
-				transform.RotateAround(point,Vector3.forward, -2f * ( subT * Mathf.Sin(12f * subT) + (6f * subT * subT - 6f) * Mathf.Cos(12f * subT)) * power);
+				// At subT = 0 the step is -2*(-6)*power = 12*power degrees.
+				transform.RotateAround(point,rotationalAxis, -2f * ( subT * Mathf.Sin(12f * subT) + (6f * subT * subT - 6f) * Mathf.Cos(12f * subT)) * power);
 				/// Do not interpolate t for bubble animation
 				t += Time.deltaTime;
 				yield return null;
