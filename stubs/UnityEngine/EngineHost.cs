@@ -43,7 +43,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Folder of the TextAssets; default &lt;AppDomain base dir&gt;/Resources.
+        /// Folder of the TextAssets: &lt;AppDomain base dir&gt;/Resources.
         /// </summary>
         public static string ResourcesPath
         {

@@ -14,9 +14,5 @@ namespace UnityEngine
         public static float deltaTime { get { return EngineHost.FrameTime; } }
 
         public static float fixedDeltaTime { get { return EngineHost.FrameTime; } }
-
-        /// <summary>
-        /// Frames run since EngineHost.Reset.
-        /// </summary>
     }
 }

@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 7-10 and 15 (the editor, custom and random levels, finding a level by ID, copying an ID, the network
-/// dialogs) and the request rules of CustomLevel and LevelManager they rest on, against the level server.
+/// The editor, custom and random levels, finding a level by ID, copying an ID and the network dialogs, and the
+/// request rules of CustomLevel and LevelManager they rest on, against the level server.
 /// </summary>
 public class OnlineTests
 {
@@ -260,7 +260,7 @@ public class OnlineTests
 
     private static void Run(IEnumerator routine)
     {
-        Coroutine coroutine = LevelManager.instance.StartCoroutine(routine);
+        LevelManager.instance.StartCoroutine(routine);
         EngineHost.Wait(0.5f);
     }
 

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 1-5 and 17 of the player: start, playing a standard level, ice and switches, completing a level,
+/// The player's start, playing a standard level, ice and switches, completing a level,
 /// restart and back, and audio.
 /// </summary>
 public class PlayTests

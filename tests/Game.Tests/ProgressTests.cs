@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 16 and 19: saved progress across a restart of the player, and the developers' test scenes.
+/// Saved progress across a restart of the player, and the developers' test scenes.
 /// </summary>
 public class ProgressTests
 {

@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 6, 11-14 and 18 (hint, skin shop, no-ads purchase, settings, share, analytics) and the rules of skins,
-/// the store and the hint counter.
+/// Hint, skin shop, no-ads purchase, settings, share and analytics, and the rules of skins, the store and the
+/// hint counter.
 /// </summary>
 public class ShopTests
 {
