@@ -79,7 +79,7 @@ public class BaseCharacter : MonoBehaviour
 
     public virtual void Initialize(){
 
-		// Half extents; PlayMove rotates around an edge of the box built from these.
+		// Half extents; a crate spawns offset[currentPosition] above its start tile.
 		offset = dimensions / 2.0f;
 		position = new List<Vector2> ();
 
@@ -348,12 +348,12 @@ public class BaseCharacter : MonoBehaviour
 			// Each tile takes about 1/8 s; the position is set exactly afterwards to avoid
 			// overshoot.
 			while ((t += Time.deltaTime * 8) <= 1) {
-                transform.localPosition = Vector3.Lerp(initialPosition, initialPosition + AddAdditional(direction), t);
+                transform.localPosition = Vector3.Lerp(initialPosition, initialPosition + GetTileStep(direction), t);
     
 				yield return null;
             }
 
-            transform.localPosition = initialPosition + AddAdditional(direction);
+            transform.localPosition = initialPosition + GetTileStep(direction);
             result = CalcNewFields(dimensions, position, direction, true);
         }
 
@@ -368,7 +368,7 @@ public class BaseCharacter : MonoBehaviour
     /// Unit world offset of one tile in the move direction; the grid axes are mirrored against
     /// world x and z.
     /// </summary>
-    private Vector3 AddAdditional(Directions direction)
+    private Vector3 GetTileStep(Directions direction)
     {
         switch (direction)
         {
@@ -448,20 +448,20 @@ public class BaseCharacter : MonoBehaviour
 	/// </summary>
 	private Vector3 GetOffset(Directions direction, List<Vector2> _OccupiedFields)
 	{
-		int[] Stats = GetXZConstants (_OccupiedFields);
-		float yOffset = GetYvalue (dimensions, Stats[0], Stats[1]);
+		int[] footprint = GetXZConstants (_OccupiedFields);
+		float yOffset = GetYvalue (dimensions, footprint[0], footprint[1]);
 
 		downVec = Vector3.down * 0.5f * yOffset;
 
 		switch (direction) {
 		case Directions.Up:
-			return Vector3.back * 0.5f * Stats[1] + downVec;
+			return Vector3.back * 0.5f * footprint[1] + downVec;
 		case Directions.Down:
-			return Vector3.forward * 0.5f * Stats[1] + downVec;
+			return Vector3.forward * 0.5f * footprint[1] + downVec;
 		case Directions.Right:
-			return Vector3.left * 0.5f * Stats[0] + downVec;
+			return Vector3.left * 0.5f * footprint[0] + downVec;
 		case Directions.Left:
-			return Vector3.right * 0.5f * Stats[0] + downVec;
+			return Vector3.right * 0.5f * footprint[0] + downVec;
 		default:
 			return Vector3.zero;
 		}
@@ -707,7 +707,7 @@ public class BaseCharacter : MonoBehaviour
         var position = endPosition;
         // Rises from two units below the end point or drops two units under it, smoothstep-eased
         // over FixedUpdate ticks.
-        float offset = 2.0f;
+        float depth = 2.0f;
         float to = 0.0f;
         float from = 0.0f;
         float duration;
@@ -715,14 +715,14 @@ public class BaseCharacter : MonoBehaviour
         if (isIntro)
         {
             to = position.y;
-            from = position.y - offset;
+            from = position.y - depth;
             transform.position = new Vector3(position.x, from, position.z);
             duration = 0.7f;
         }
         else
         {
             duration = 0.3f;
-            to = position.y - offset;
+            to = position.y - depth;
             from = position.y;
         }
 
@@ -769,15 +769,15 @@ public class BaseCharacter : MonoBehaviour
 		float t = 0.0f;
 		var position = endPosition;
 		float to = position.y;
-		float offset = to + 15;
-		transform.position = new Vector3(position.x, offset, position.z);
+		float from = to + 15;
+		transform.position = new Vector3(position.x, from, position.z);
 
 		// Ends once within 0.01 of the target; t squared reaches 1 after one second, so it does
 		// not loop forever.
 		while((endPosition - transform.position).magnitude >= 0.01f)
 		{
 			t += Time.deltaTime;
-			position.y = Mathf.Lerp(offset, to, Mathf.Clamp01(t*t));
+			position.y = Mathf.Lerp(from, to, Mathf.Clamp01(t*t));
 
 			transform.position = position;
 
@@ -816,13 +816,13 @@ public class BaseCharacter : MonoBehaviour
 		// get vars
 		float t = 0.0f;
 		var position = transform.position;
-		float to = position.y;
-		float offset = position.y + 15;
+		float from = position.y;
+		float to = position.y + 15;
 
 
 		while ((t += Time.deltaTime) <= 1)
 		{
-			position.y = Mathf.Lerp(to, offset, t*t);
+			position.y = Mathf.Lerp(from, to, t*t);
 
 			transform.position = position;
 

@@ -92,31 +92,31 @@ public class CharacterManager : Singleton<CharacterManager>
     {
         var level = cube ?? LevelManager.instance.level;
 
-        GameObject characterPrefab = null;
+        GameObject crate = null;
 
         if (level == (int) LevelSelector.SelectedLevel.Crate_1x1x1
             || level == -(int) LevelSelector.SelectedLevel.Crate_1x1x1)
         {
-            characterPrefab = ObjectPooling.Get(MDObjectPooling.Small);
+            crate = ObjectPooling.Get(MDObjectPooling.Small);
         }
         else if (level == (int) LevelSelector.SelectedLevel.Crate_2x1x1
                  || level == -(int) LevelSelector.SelectedLevel.Crate_2x1x1)
         {
-            characterPrefab = ObjectPooling.Get(MDObjectPooling.Medium);
+            crate = ObjectPooling.Get(MDObjectPooling.Medium);
         }
         else if (level == (int) LevelSelector.SelectedLevel.Crate_3x1x1
                  || level == -(int) LevelSelector.SelectedLevel.Crate_3x1x1)
         {
-            characterPrefab = ObjectPooling.Get(MDObjectPooling.Large);
+            crate = ObjectPooling.Get(MDObjectPooling.Large);
         }
 
-        if (characterPrefab != null)
+        if (crate != null)
         {
-            characterPrefab.SetActive(true);
-            characterPrefab.GetComponent<InteractiveCharacter>().Initialize(fieldManager);
+            crate.SetActive(true);
+            crate.GetComponent<InteractiveCharacter>().Initialize(fieldManager);
             // Rotation is reset because pooled objects keep the rotation they had when they were
             // last used.
-            characterPrefab.transform.rotation = Quaternion.identity;
+            crate.transform.rotation = Quaternion.identity;
         }
 
         // Assigning through the property fires MoveEvent, so listeners see the counter go back to

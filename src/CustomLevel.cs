@@ -82,8 +82,7 @@ public class CustomLevel : Level {
     }
 
     public void UploadMoves () {
-        // Only a better local result is sent. This call starts no coroutine here, so nothing waits
-        // on it.
+        // Only a better local result is sent. Nothing waits for the request's answer.
         if (selfBestMoves < bestMoves || bestMoves <= 0)
             LevelManager.instance.SendRequest(Database.Request.CompleteLevel, "level_id", Id.ToString(), "Moves", selfBestMoves.ToString());
     }
@@ -188,9 +187,9 @@ public class CustomLevel : Level {
                     callback(Id);
                 }
             } else if (Id == 0){
-                int a = PlayerPrefs.GetInt("IDCounter");
-                Id = ++a;
-                PlayerPrefs.SetInt("IDCounter", a);
+                int idCounter = PlayerPrefs.GetInt("IDCounter");
+                Id = ++idCounter;
+                PlayerPrefs.SetInt("IDCounter", idCounter);
                 isUploaded = false;
                 PlayerPrefs.Save();
             }
@@ -281,19 +280,19 @@ public class CustomLevel : Level {
     /// </summary>
     public override void SetLoadState(bool toRemove) {
         List<CustomLevel> selectableLevels = LevelManager.instance.customLevels;
-        List<CustomLevel> submissiveLevels = LevelManager.instance.downloadedAndUnsavedLevels;
+        List<CustomLevel> unsavedLevels = LevelManager.instance.downloadedAndUnsavedLevels;
 
         if (toRemove || !saved.Get()) {
             if (selectableLevels.Contains(this)) {
                 selectableLevels.Remove(this);
             }
 
-            if (!submissiveLevels.Contains(this)) {
-                submissiveLevels.Add(this);
+            if (!unsavedLevels.Contains(this)) {
+                unsavedLevels.Add(this);
             }
         } else if (saved.Get()) {
-            if (submissiveLevels.Contains(this)) {
-                submissiveLevels.Remove(this);
+            if (unsavedLevels.Contains(this)) {
+                unsavedLevels.Remove(this);
             }
 
             if (!selectableLevels.Contains(this)) {

@@ -82,7 +82,7 @@ public class Field {
     /// Initialize the specified atPosition, fieldType and parent.
     /// </summary>
     /// <param name="atPosition">Lv position.</param>
-    /// <param name="tile type">field type.</param>
+    /// <param name="fieldType">field type.</param>
     /// <param name="parent">parent object for the tile.</param>
     public Field Initialize(Vector2 atPosition, FieldManager fieldManager, FieldType fieldType = FieldType.Default, Transform parent = null, bool addColliders = false) {
         //Set position
@@ -91,14 +91,14 @@ public class Field {
         // The offsets only shift the checkerboard parity: 6 and 4 are both even, so tile (1,2)
         // gives 7+6=13, which is odd, so tileNumber is 1. Abs keeps the result at 0 or 1 for
         // negative sums.
-        int j = 6 + (int)atPosition.x;
-        int k = 4 + (int)atPosition.y;
+        int shiftedX = 6 + (int)atPosition.x;
+        int shiftedY = 4 + (int)atPosition.y;
         gameObject = ObjectPooling.Get(MDObjectPooling.Field);
         renderer = gameObject.GetComponent<Renderer>();
         meshFilter = gameObject.GetComponent<MeshFilter>();
         gameObject.transform.position = new Vector3(position.x, 0, position.y);
         gameObject.transform.rotation = Quaternion.identity;
-        tileNumber = Mathf.Abs(j + k) % 2;
+        tileNumber = Mathf.Abs(shiftedX + shiftedY) % 2;
         // This must run after gameObject is set, because the setter fills transform.
         if (parent != null) {
             transform.SetParent(parent, true);
@@ -160,7 +160,7 @@ public class Field {
     /// <summary>
     /// Changes the type of the tile.
     /// </summary>
-    /// <param name="tileType">Tile type.</param>
+    /// <param name="fieldType">Tile type.</param>
     public void ChangeTile(FieldType fieldType, bool changeOriginal, bool playAnimation = false, bool forceUpdate = false) {
         // Skips work when the type is unchanged, unless forceUpdate is set.
         if (fieldType != type || forceUpdate) {

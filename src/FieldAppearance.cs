@@ -32,21 +32,21 @@ public class FieldAppearance : Singleton<FieldAppearance> {
         }
     }
 
-    public Mesh GetMesh(FieldType fieldType, int i) {
+    public Mesh GetMesh(FieldType fieldType, int tileNumber) {
         switch (fieldType) {
             case FieldType.Default:
-                return fieldMesh[i];
+                return fieldMesh[tileNumber];
             case FieldType.Ice:
-                return fieldIceMesh[i];
+                return fieldIceMesh[tileNumber];
             case FieldType.Start:
-                return fieldStartMesh[i];
+                return fieldStartMesh[tileNumber];
             case FieldType.End:
-                return fieldEndMesh[i];
+                return fieldEndMesh[tileNumber];
             case FieldType.Switch:
-                return fieldSwitchMesh[i];
+                return fieldSwitchMesh[tileNumber];
         }
         // Any type without its own case, including None, falls back to the placement mesh.
-        return fieldPlaceMesh[i];
+        return fieldPlaceMesh[tileNumber];
     }
 	
 }

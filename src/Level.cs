@@ -104,19 +104,18 @@ public class Level
 
     public void ParseString(bool removePlace = true, bool addColliders = true, FieldManager fieldManager = null)
     {
-        string str       = levelString;
-        string[] objects = str.Split(';');
-        for (var y = 0; y < objects.Length; y++)
+        string[] rows = levelString.Split(';');
+        for (var y = 0; y < rows.Length; y++)
         {
-            string[] obj = objects[y].Split(',');
-            for (var x = 0; x < obj.Length; x++)
-                if (obj[x] != string.Empty)
-                    if (obj[x] != "p" || !removePlace)
+            string[] cells = rows[y].Split(',');
+            for (var x = 0; x < cells.Length; x++)
+                if (cells[x] != string.Empty)
+                    if (cells[x] != "p" || !removePlace)
                     {
                         // The row index goes first to ConvertCoordinate. fieldManager defaults to
                         // null but is dereferenced here, so callers must pass one whenever the
                         // string has any non-empty cell.
-                        fieldManager.InstantiateField(LevelManager.ConvertCoordinate(y, x), LevelManager.ConvertType(obj[x], false), parent, addColliders);
+                        fieldManager.InstantiateField(LevelManager.ConvertCoordinate(y, x), LevelManager.ConvertType(cells[x], false), parent, addColliders);
                     }
         }
     }
@@ -134,15 +133,15 @@ public class Level
     public static string[,] GetLevelMultiString(string levelString)
     {
         // Empty rows are dropped, so the trailing ';' written by GetLevelStringFromMatrix does not
-        // add a blank row. An empty string leaves spl empty and spl[0] throws.
-        string[] spl    = levelString.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+        // add a blank row. An empty string leaves rows empty and rows[0] throws.
+        string[] rows = levelString.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
         // Width comes from the first row only; a later row with more cells than the first throws
         // IndexOutOfRange, shorter rows leave trailing cells null.
-        var matrix = new string[spl[0].Split(',').Length, spl.Length];
-        for (var y = 0; y < spl.Length; y++)
+        var matrix = new string[rows[0].Split(',').Length, rows.Length];
+        for (var y = 0; y < rows.Length; y++)
         {
-            string[] obj = spl[y].Split(',');
-            for (var x = 0; x < obj.Length; x++) matrix[x, y] = obj[x];
+            string[] cells = rows[y].Split(',');
+            for (var x = 0; x < cells.Length; x++) matrix[x, y] = cells[x];
         }
 
         return matrix;
@@ -222,11 +221,10 @@ public class Level
         if (selfBestMoves > movesUsed || selfBestMoves <= 0) selfBestMoves                                         = movesUsed;
     }
 
-    public virtual void SetLoadState(bool shouldLoad)
+    public virtual void SetLoadState(bool toRemove)
     {
-        List<Level> list = null;
         // CrateType indexes standardLevels from 1; a level left at -1 throws here.
-        list = LevelManager.instance.standardLevels[CrateType - 1];
+        List<Level> list = LevelManager.instance.standardLevels[CrateType - 1];
 
         Level level = list.Find(lvl => lvl.Id == Id);
         // The level is added only if its Id is not already listed, so repeated calls never

@@ -108,8 +108,8 @@ public class LevelEditor : Singleton<LevelEditor>, IStage {
         return defaultEditorLevel;
     }
 
-    public void SaveEditorLevel (string s) {
-        PlayerPrefs.SetString(savedLevelEditorKey, Encryptor.Transchipher (s, true));
+    public void SaveEditorLevel (string levelString) {
+        PlayerPrefs.SetString(savedLevelEditorKey, Encryptor.Transchipher (levelString, true));
     }
 
     public void ClearEditorLevel() {
@@ -123,8 +123,7 @@ public class LevelEditor : Singleton<LevelEditor>, IStage {
     public void ModifyLevel (Vector2 vector, FieldType fieldType) {
         level[(int) vector.x, (int) vector.y] = LevelManager.ConvertString(fieldType);
         CheckValidity();
-        string s = Level.GetLevelStringFromMatrix(level);
-        SaveEditorLevel(s);
+        SaveEditorLevel(Level.GetLevelStringFromMatrix(level));
         MenuManager.instance.HideSign(MenuManager.SignType.Upload);
     }
 
@@ -303,12 +302,12 @@ public class LevelEditor : Singleton<LevelEditor>, IStage {
     }
 
     /// <summary>
-    /// Unlike CheckValidity, this takes the size as an int straight from SizeButton (1..3) and
+    /// Unlike CrateSelected, this takes the size as an int straight from SizeButton (1..3) and
     /// revalidates right away, since the minimum tile count depends on it.
     /// </summary>
-    public void CratePressed (int i) {
+    public void CratePressed (int size) {
         MenuManager.instance.HideSign(MenuManager.SignType.Upload);
-        crateType = i;
+        crateType = size;
         if (!CheckMinimumTiles() || startTile == null)
             LevelIsInvalid();
         else

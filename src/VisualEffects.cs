@@ -117,7 +117,7 @@ public class VisualEffects : Singleton<VisualEffects>
         yield return StartCoroutine(FullJump(baseCharacter));
         baseCharacter.skinRotationSpeed = 3f;
 
-        if (baseCharacter.characterType != 0)
+        if (baseCharacter.characterType != BaseCharacter.CharacterType.AICrate)
         {
             var particles = ObjectPooling.Get(MDObjectPooling.ImpactParticlesBit);
             particles.gameObject.SetActive(true);
@@ -134,7 +134,7 @@ public class VisualEffects : Singleton<VisualEffects>
     {
         yield return StartCoroutine(Jump(baseCharacter.transform));
 
-        if (baseCharacter.characterType != 0)
+        if (baseCharacter.characterType != BaseCharacter.CharacterType.AICrate)
         {
             var particles = ObjectPooling.Get(MDObjectPooling.ImpactParticles);
             particles.gameObject.SetActive(true);
@@ -157,7 +157,6 @@ public class VisualEffects : Singleton<VisualEffects>
 
     /// <summary>
     /// Responsible for the squash and stretch.
-    /// Makes it that it scales down fast and then goes up really slow
     /// </summary>
     /// <returns></returns>
     public IEnumerator SquashAndStretchLanding(Transform characterTransform)
@@ -225,7 +224,6 @@ public class VisualEffects : Singleton<VisualEffects>
 
     /// <summary>
     /// Responsible for the squash and stretch.
-    /// Makes it that it scales down fast and then goes up really slow
     /// </summary>
     public IEnumerator SquashAndStretchPreJump(Transform characterTransform)
     {
