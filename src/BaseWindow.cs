@@ -134,8 +134,8 @@ public abstract class BaseWindow : MonoBehaviour {
 
     Vector3 GetEndPosition () {
         vecTowardsCam = -transform.forward;
-        // This depends on the stack count at call time, so it must be read before the window
-        // pushes itself onto the stack.
+        // This depends on the stack count at call time, which counts this window once it has
+        // pushed itself onto the stack.
         return defaultEndPosition + (vecTowardsCam * activeWindows.Count * layerDeltaSize) + GetEndPositionOffset();
     }
 
@@ -201,7 +201,7 @@ public abstract class BaseWindow : MonoBehaviour {
                     }
                 }
             }
-            // Here the window is popped from the stack a second time.
+            // Pops the window here, unless the cancel area has popped it already.
             if (_stopDialog || reverse) {
                 PopWindow();
             }

@@ -110,7 +110,6 @@ public class DialogScreen : BaseWindow {
                 dialog.ClosingCallback();
             return;
         }
-        // Clears a pending stop so that the routine which is started treats this as an opening.
         _stopDialog = false;
         _activeDialog = dialog;
         _btnCallback = dialog.ButtonCallback;

@@ -71,17 +71,15 @@ public class HintRequestScreen : BaseWindow
     /// across reopenings of this window.
     /// </summary>
     private int GetCurrentHintCounter() {
-        Level currentPlayerLevel = Singleton<LevelManager>.instance.CurrentLevel;
-        return currentPlayerLevel.hintCounter;
+        return Singleton<LevelManager>.instance.CurrentLevel.hintCounter;
     }
 
     private void SetCurrentHintCounter(int hintCounter) {
-        Level currentPlayerLevel = Singleton<LevelManager>.instance.CurrentLevel;
-        currentPlayerLevel.hintCounter = hintCounter;
+        Singleton<LevelManager>.instance.CurrentLevel.hintCounter = hintCounter;
     }
 
     /// <summary>
-    /// Is called when the window opens.
+    /// Is called when the window starts opening or closing.
     /// </summary>
     public override void OnRoutineStart(){
         // bestMoves is shown as the minimum; the replayed sequence comes from IDtoSequence, so the
@@ -133,8 +131,7 @@ public class HintRequestScreen : BaseWindow
     }
 
     public int GetMinimumMoves(){
-        Level currentPlayerLevel = Singleton<LevelManager>.instance.CurrentLevel;
-        return currentPlayerLevel.bestMoves;
+        return Singleton<LevelManager>.instance.CurrentLevel.bestMoves;
     }
 
     public void OnButtonLeftClick(){
@@ -197,8 +194,7 @@ public class HintRequestScreen : BaseWindow
     /// Show the user how many correct moves there are made.
     /// </summary>
     public void ShowCorrectMoves() {
-        Level level = Singleton<LevelManager>.instance.CurrentLevel;
-        level.correctMovesHintEnable = true;
+        Singleton<LevelManager>.instance.CurrentLevel.correctMovesHintEnable = true;
         CreateGhostField();
     }
 
@@ -213,8 +209,8 @@ public class HintRequestScreen : BaseWindow
         GhostParent = Singleton<LevelManager>.instance.CurrentLevel.parent;
         //Create a new fieldmanager for ghosts.
         if (!GhostFieldActive) {
-            // The true argument to FieldManager marks this field as separate from the live one, so
-            // ghost moves do not affect the player's field.
+            // The true argument to FieldManager makes a ghost level: its tiles are not rendered and
+            // it clears itself when the level is destroyed.
             GhostFieldManager = new FieldManager(true);
             GhostFieldActive = true;
             //Create the level

@@ -44,7 +44,7 @@ public class ProgressBar : MonoBehaviour {
 			int stamps = 0;
 			int levelsWithStamps = 0;
 			/// Gets total number of stamps and number of levels that have stamps received
-			int[] stampArray = new int[3];
+			int[] stampArray = new int[stampCount];
 			for (int i = 0; i < levelsList.Count; i++)
 			{
 				stamps += levelsList[i].stampsReceived;
@@ -88,7 +88,7 @@ public class ProgressBar : MonoBehaviour {
 					firstStar.gameObject.SetActive(false);
 				}
 			}
-			/// If there only 1 stamp and it's 0, remove the fill (levelsList.Count = number of purchased packs)
+			/// With no stamps at all the score is 0, so the fill is hidden
 			stamps = (stamps * 2) - levelsWithStamps;
 			if (stamps == 0)
 			{
@@ -98,11 +98,10 @@ public class ProgressBar : MonoBehaviour {
 			{
 				sliderProgressBar.fillRect.gameObject.SetActive(true);
 			}
-			progressBarStarText.text = ((float)stamps / (float)totalStamps).ToString("P0", CultureInfo.InvariantCulture);
+			progressBarStarText.text = ((float)stamps / totalStamps).ToString("P0", CultureInfo.InvariantCulture);
 			// The extra 1 keeps a sliver of fill above the shown percentage. Example: 6 of 20
 			// shows 30% while the slider sits at 0.35.
-			float result = (float)(1 + stamps) / (float)totalStamps;
-			sliderProgressBar.value = result;
+			sliderProgressBar.value = (float)(1 + stamps) / totalStamps;
 		}
 	}
 }

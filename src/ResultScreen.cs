@@ -238,7 +238,7 @@ public class ResultScreen : BaseWindow {
 		//disable completed badge
 		completedStamp.gameObject.SetActive (false);
 
-		//destroy the element that are set up, and placed on this menu
+		//clean up the stamps that are set up, and placed on this menu
 		foreach(Badge element in availableStamps) {
 			element.CleanUp();
 		}
@@ -286,7 +286,7 @@ public class ResultScreen : BaseWindow {
 		StartCoroutine (TranslateBar (interactionBar.transform, initialInteractionBarPosition, false));
 
 		//start typing
-		CoroutineQueue queue = new CoroutineQueue (TypeWriterEffect (tapHereToText, 0.05f, 0.025f, "Tap here to"), TypeWriterEffect (continueText, 0.05f, 0.025f, "Continue"), AnimateColor());
+		CoroutineQueue queue = new CoroutineQueue (TypeWriterEffect (tapHereToText, 0.05f, 0.025f, "Tap here to"), TypeWriterEffect (continueText, 0.05f, 0.025f, "Continue"), ShakeContinueText());
 		queue.Start ();
 	}
 	
@@ -332,7 +332,7 @@ public class ResultScreen : BaseWindow {
 		// Custom levels show their shared ID and the numeric crate type; built-in levels show the
 		// 1-based sublevel and crate size name.
 		if(level.GetType() == typeof(CustomLevel)) {
-			levelID.text = "ID: " + ((CustomLevel)level).Id + ", Crate: " + Mathf.Abs(level.CrateType);
+			levelID.text = "ID: " + level.Id + ", Crate: " + Mathf.Abs(level.CrateType);
 		} else {
 			levelID.text = "Level: " + (LevelManager.instance.sublevel + 1) + ", " + GetCrateName(Mathf.Abs(level.CrateType));
 		}
@@ -366,9 +366,9 @@ public class ResultScreen : BaseWindow {
 	/// Gets the name of the crateSsize
 	/// </summary>
 	/// <returns>The crate name.</returns>
-	/// <param name="i">The index.</param>
-	public string GetCrateName(int i) {
-		switch (i) {
+	/// <param name="crateType">The crate type.</param>
+	public string GetCrateName(int crateType) {
+		switch (crateType) {
 				case 1: return "Small";
 				case 2: return "Medium";
 				case 3: return "Large";
@@ -419,10 +419,9 @@ public class ResultScreen : BaseWindow {
 	/// <param name="randomTimer">Random timer.</param>
 	/// <param name="text">Text.</param>
 	private IEnumerator TypeWriterEffect(Text textField, float timer, float randomTimer, string text){
-		//write move count
-		string textToWrite = text;
-		for(int i = 0; i < textToWrite.Length; i++) {
-			textField.text += textToWrite[i];
+		//write the text
+		for(int i = 0; i < text.Length; i++) {
+			textField.text += text[i];
 			AudioManager.Play (AudioType.TypeWriterClick);
 			// A delay of 0.1 ± 0.05 gives 0.05 to 0.15s per character, scaled by speed.
 			yield return new WaitForSeconds((timer-Random.Range(-randomTimer, randomTimer))*speed);
@@ -436,7 +435,7 @@ public class ResultScreen : BaseWindow {
 	 * 
 	 */
 
-	public IEnumerator AnimateColor(){
+	public IEnumerator ShakeContinueText(){
 		// Loops until the window is disabled, shaking the "Continue" line every rotationTimer +
 		// waitTimer = 1.5s.
 		while (gameObject.activeSelf) {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using IXVELIX.Touching;
 using Soomla.Store;
 	
@@ -94,13 +93,12 @@ public class SettingsScreen : BaseWindow
             AudioManager.Play(AudioType.HitCrate);
 
             // Deletion happens only through the dialog's Confirm button, never directly on tap.
-            Action callback = Master.DeleteAllContent;
             Dialog dialog = new Dialog(DialogType.DELETE_CONFIRM);
 			dialog.Message = "Are you sure you want to delete all user data and all saved levels?";
             dialog.DisplayButton = true;
             dialog.ButtonText = "Confirm";
             dialog.DisplayLoader = false;
-            dialog.ButtonCallback = callback;
+            dialog.ButtonCallback = Master.DeleteAllContent;
 
             Singleton<WindowManager>.instance.dialogScreen.StartDialog(dialog);
 		}else if (touchData.LastTouchedObject == copyID.button){

@@ -38,7 +38,7 @@ public class SkinManager : Singleton<SkinManager>
         // Sort before cloning. Index 0, the lowest skinOrder, is the fallback skin.
         System.Array.Sort(skinBundles);
 		for (int i = 0; i < skinBundles.Length; i++)
-			skinBundles[i] = (SkinBundle)Instantiate(skinBundles[i]);
+			skinBundles[i] = Instantiate(skinBundles[i]);
         if (skinBundles.Length == 0)
             Debug.LogError("No skins were loaded. A minimum of one skin should be loaded");
 		else

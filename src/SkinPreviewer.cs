@@ -90,7 +90,7 @@ public class SkinPreviewer : Singleton<SkinPreviewer>, IStage
         {
             // Prefab 3 builds the row, and prefabs 0–2 build the platform, so at least four
             // prefabs are required.
-            GameObject crate = (GameObject)Instantiate(cratePrefabs[3]);
+            GameObject crate = Instantiate(cratePrefabs[3]);
             crate.transform.SetParent(transform);
 			// The row extends along -x. For example, with distanceBetweenCrates 2, crate 2 sits at
 			// x = 3.32 - 4 = -0.68.
@@ -114,11 +114,11 @@ public class SkinPreviewer : Singleton<SkinPreviewer>, IStage
 
 		skinPlatformPreview = new BaseCharacter[3];
 
-		GameObject go1 = (GameObject)Instantiate(cratePrefabs[0]);
+		GameObject go1 = Instantiate(cratePrefabs[0]);
 		go1.SetActive(true);
-		GameObject go2 = (GameObject)Instantiate(cratePrefabs[1]);
+		GameObject go2 = Instantiate(cratePrefabs[1]);
 		go2.SetActive(true);
-		GameObject go3 = (GameObject)Instantiate(cratePrefabs[2]);
+		GameObject go3 = Instantiate(cratePrefabs[2]);
 		go3.SetActive(true);
 
 

@@ -64,7 +64,7 @@ public class SocialMediaShareHandler
 		return message;
 	}
 
-	public static void ShareToPlatform (string image, string message)
+	public static void ShareToPlatform (string imagePath, string message)
 	{
 		// Get intent, action and MIME type
 		AndroidJavaClass intentClass = new AndroidJavaClass ("android.content.Intent");
@@ -77,7 +77,7 @@ public class SocialMediaShareHandler
 		intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_TEXT"), message);
 
 		AndroidJavaClass uriClass = new AndroidJavaClass ("android.net.Uri");
-		AndroidJavaObject fileObject = new AndroidJavaObject ("java.io.File", image);
+		AndroidJavaObject fileObject = new AndroidJavaObject ("java.io.File", imagePath);
 		AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject> ("fromFile", fileObject);
 
 		// EXTRA_STREAM is attached only when the file exists. Otherwise the intent carries only
@@ -96,11 +96,10 @@ public class SocialMediaShareHandler
 	static string GetLevelInfo (Level level)
 	{
 		if (level.GetType () == typeof(CustomLevel)) {
-			CustomLevel customLevel = (CustomLevel)level;
 			// Side effect: for custom levels the level id is also copied to the clipboard, and
 			// this happens on every call.
 			UniPasteBoard.SetClipBoardString (level.Id.ToString ());
-			return "custom level " + customLevel.Id;
+			return "custom level " + level.Id;
 		} else {
 			// sublevel is zero-based, so sublevel 0 reads "level 1".
 			return "level " + (LevelManager.instance.sublevel + 1);

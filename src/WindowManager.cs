@@ -19,7 +19,7 @@ public class WindowManager : Singleton<WindowManager> {
 
     public GameObject cancelArea;
 
-    // Manages the Network Duties and approving joining
+    // Shows the network dialogs around server requests
     private NetworkDialogHandler _networkListener;
 
     public void Awake()
