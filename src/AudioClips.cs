@@ -5,8 +5,8 @@ public class AudioClips : Singleton<AudioClips>
 {
 	public bool debug = false;
 	public Audio[] audios = new Audio[] { };
-	int width = 0;
-	float x = 125, y = 30;
+	int columns = 0;
+	float buttonWidth = 125, buttonHeight = 30;
 
 	void Awake()
 	{
@@ -20,16 +20,16 @@ public class AudioClips : Singleton<AudioClips>
 	public void OnGUI(){
 		if (debug)
         {
-			// Number of 125 px columns. Screens narrower than 125 px make width 0 and the division
+			// Number of 125 px columns. Screens narrower than 125 px make columns 0 and the division
 			// below throw.
-			width = Screen.width / 125;
-			x = Screen.width / width;
+			columns = Screen.width / 125;
+			buttonWidth = Screen.width / columns;
 			
 			for (int i = 0; i < audios.Length; i++)
 			{
 				// The last button in each row is widened by the leftover pixels so the row fills
 				// the screen.
-				if (GUI.Button(new Rect((i % width) * x, (i / width) * y, x + (((i + 1) % width == 0 ? Screen.width % width : 0)), y), audios[i].key))
+				if (GUI.Button(new Rect((i % columns) * buttonWidth, (i / columns) * buttonHeight, buttonWidth + (((i + 1) % columns == 0 ? Screen.width % columns : 0)), buttonHeight), audios[i].key))
 				{
 					audios[i].Play();
 				}

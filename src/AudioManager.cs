@@ -31,7 +31,7 @@ public class AudioManager : Singleton<AudioManager> {
 	public AudioGroup[] audioClipLists;
 
 	void Awake(){
-        // Creates an empty game object as the transform for AudioManager
+        // Creates an empty game object as the parent of the sound objects
 		parent = new GameObject("Audio").transform;
 	}
 
@@ -102,15 +102,15 @@ public class AudioManager : Singleton<AudioManager> {
             source.pitch = pitch;
             source.Play();
 
-            Audio Audiosource = new Audio(source, audioGroup, gameObject, volumeModifier);
+            Audio playingAudio = new Audio(source, audioGroup, gameObject, volumeModifier);
 
-            instance.sources.Add(Audiosource);
+            instance.sources.Add(playingAudio);
 
             if (source.loop == false)
             {
                 // A clip-less group would throw here. Looping sounds stay until they are stopped
                 // explicitly.
-                instance.StartCoroutine(KillSound(Audiosource, source.clip.length, audioPlayed));
+                instance.StartCoroutine(KillSound(playingAudio, source.clip.length, audioPlayed));
             }
             return source;
         }

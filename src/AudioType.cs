@@ -23,7 +23,7 @@ public enum AudioType
     Hinge,
     SnowSnow,
     /// <summary>
-    /// Played when a level requested by code finishes downloading.
+    /// Played on a success, such as a downloaded level, a shown hint or a selected skin.
     /// </summary>
     Succese,
     NotFound,

@@ -4,25 +4,25 @@ using IXVELIX.Coroutines;
 
 public class CoroutineHandler_Test : MonoBehaviour
 {
-    CoroutineQueue q;
+    CoroutineQueue queue;
 
     private void Start()
     {
         // Runs on the shared host, not on this component.
         CoroutineHandler.StartCoroutine(TestRoutine());
 
-        q = new CoroutineQueue(Routine1(), Routine2(), Routine3());
-        q.ResumeOnAdd = true;
-        q.Start();
+        queue = new CoroutineQueue(Routine1(), Routine2(), Routine3());
+        queue.ResumeOnAdd = true;
+        queue.Start();
 
-        // Invoke finds the method by its name string, so renaming wat breaks it without a compile
-        // error. After one second it adds another Routine1.
-        Invoke("wat", 1);
+        // Invoke finds the method by its name string, so renaming AddRoutine1 breaks it without a
+        // compile error. After one second it adds another Routine1.
+        Invoke("AddRoutine1", 1);
     }
 
-    void wat()
+    void AddRoutine1()
     {
-        q.Add(Routine1());
+        queue.Add(Routine1());
     }
 
     IEnumerator TestRoutine()

@@ -18,10 +18,10 @@ public interface IStage
     /// <summary>
     /// MainMenu reads construct as true when the stage is entered and false when it is left.
     /// </summary>
-    void PreTransition(Stage fromPage, Stage toPage, bool construct);
-    void StartTransition(Stage fromPage, Stage toPage, bool construct);
-    void MidTransition(Stage fromPage, Stage toPage, bool construct);
-    void EndTransition(Stage fromPage, Stage toPage, bool construct);
+    void PreTransition(Stage fromStage, Stage toStage, bool construct);
+    void StartTransition(Stage fromStage, Stage toStage, bool construct);
+    void MidTransition(Stage fromStage, Stage toStage, bool construct);
+    void EndTransition(Stage fromStage, Stage toStage, bool construct);
 
 
     /// <summary>

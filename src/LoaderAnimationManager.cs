@@ -36,8 +36,8 @@ public class LoaderAnimationManager : MonoBehaviour {
 		int loopCnt = 0;
 		float timer = 0f;
 
-		// Animation loop start and increment loopCounter
-		// After loopingBeads are done, reset loopCounter to 0 to restart from begin
+		// Animation loop start and increment loopCnt
+		// After all loadingBeads are done, reset loopCnt to 0 to restart from begin
 		while (playLoader)
 		{
 			timer += Time.deltaTime;

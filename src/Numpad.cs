@@ -64,14 +64,14 @@ public class Numpad : Singleton<Numpad>, IStage {
 		Master.UnlockInteraction ("NumPad");
 	}
 
-	private void instance_OnSpecificLevelDownloaded (Level obj)
+	private void instance_OnSpecificLevelDownloaded (Level level)
 	{
 	
 		Master.UnlockInteraction ("NumPad");
 		NumpadUnsubscribe ();
 
 		// A level with status 'c' is not loaded, and the numpad shows "Banned" instead.
-		if(obj.levelStatus == 'c') {
+		if(level.levelStatus == 'c') {
 			numpadText.DisplayString("Banned");
 			// The interaction was already unlocked above; unlocking a second time is repeated
 			// here.
@@ -80,7 +80,7 @@ public class Numpad : Singleton<Numpad>, IStage {
 		}
 
 		AudioManager.Play(AudioType.Succese);
-		LevelManager.instance.SetupLevel(obj.CrateType, obj);
+		LevelManager.instance.SetupLevel(level.CrateType, level);
 	}
 
 	#region IStage implementation

@@ -19,8 +19,8 @@ public class PasteButton : MonoBehaviour {
 			buttonEffect.Play (false);
 
 			int levelID = 0;
-			// Only a trimmed 7-character string that parses as an int is accepted; any other
-			// string, including "-123456", shows wrong input.
+			// Only a trimmed 7-character string that parses as an int is accepted (a sign counts,
+			// so "-123456" passes); any other string shows wrong input.
 			string pastedString = UniPasteBoard.GetClipBoardString ().Trim();
 			if (pastedString.Length == 7 && int.TryParse (pastedString, out levelID)) {
 				// The pasted text is written into the display first, so GetID reads the pasted id.

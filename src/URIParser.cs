@@ -15,19 +15,19 @@ public class URIParser : MonoBehaviour {
         {
             // Handlers are attached before the request, so a result raised during GetSpecificLevel
             // still reaches them.
-            NumpadSubscribe();
+            SubscribeLevelEvents();
             LevelManager.instance.GetSpecificLevel(levelCode);
         }
     }
 
-    void NumpadSubscribe()
+    void SubscribeLevelEvents()
     {
         LevelManager.instance.OnSpecificLevelDownloaded += instance_OnSpecificLevelDownloaded;
         LevelManager.instance.OnSpecificLevelNotFound += instance_OnSpecificLevelNotFound;
         LevelManager.instance.OnNoConnection += instance_OnNoConnection;
     }
 
-    void NumpadUnsubscribe()
+    void UnsubscribeLevelEvents()
     {
         LevelManager.instance.OnSpecificLevelDownloaded -= instance_OnSpecificLevelDownloaded;
         LevelManager.instance.OnSpecificLevelNotFound -= instance_OnSpecificLevelNotFound;
@@ -37,21 +37,21 @@ public class URIParser : MonoBehaviour {
     void instance_OnNoConnection()
     {
         // Each outcome detaches all three handlers, so one request ends at its first result.
-        NumpadUnsubscribe();
+        UnsubscribeLevelEvents();
         Debug.Log("No Connection");
     }
 
     void instance_OnSpecificLevelNotFound()
     {
-        NumpadUnsubscribe();
+        UnsubscribeLevelEvents();
         Debug.Log("Level Not Found");
     }
 
-    void instance_OnSpecificLevelDownloaded(Level obj)
+    void instance_OnSpecificLevelDownloaded(Level level)
     {
-        NumpadUnsubscribe();
+        UnsubscribeLevelEvents();
         AudioManager.Play(AudioType.Succese);
-        LevelManager.instance.SetupLevel(obj.CrateType, obj);
+        LevelManager.instance.SetupLevel(level.CrateType, level);
         Previewer.instance.GoToStageVertical(Stage.Level);
     }
 }

@@ -2,9 +2,6 @@
 /// A variable that can be uploaded to peristent storage.
 /// </summary>
 public class UploadableVariable {
-	/// <summary>
-	/// A new instance with default fields starts out not uploaded, because the two values differ.
-	/// </summary>
 	bool currentValue = false;
 	bool uploadedValue = true;
 

@@ -33,11 +33,11 @@ namespace GameAnalyticsSDK
 			{
 				string[] studioNames = new string[studios.Count + 1];
 				studioNames[0] = "-";
-				string s = string.Empty;
+				string padding = string.Empty;
 				for (int i = 0; i < studios.Count; i++)
 				{
-					studioNames[i + 1] = studios[i].Name + s;
-					s += " ";
+					studioNames[i + 1] = studios[i].Name + padding;
+					padding += " ";
 				}
 
 				return studioNames;
@@ -45,11 +45,11 @@ namespace GameAnalyticsSDK
 			else
 			{
 				string[] studioNames = new string[studios.Count];
-				string s = string.Empty;
+				string padding = string.Empty;
 				for (int i = 0; i < studios.Count; i++)
 				{
-					studioNames[i] = studios[i].Name + s;
-					s += " ";
+					studioNames[i] = studios[i].Name + padding;
+					padding += " ";
 				}
 
 				return studioNames;
@@ -70,11 +70,11 @@ namespace GameAnalyticsSDK
 			string[] gameNames = new string[studios[index].Games.Count + 1];
 			gameNames[0] = "-";
 
-			string s = string.Empty;
+			string padding = string.Empty;
 			for (int i = 0; i < studios[index].Games.Count; i++)
 			{
-				gameNames[i + 1] = studios[index].Games[i].Name + s;
-				s += " ";
+				gameNames[i + 1] = studios[index].Games[i].Name + padding;
+				padding += " ";
 			}
 
 			return gameNames;

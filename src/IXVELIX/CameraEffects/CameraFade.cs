@@ -32,7 +32,7 @@ namespace IXVELIX.CameraEffects
 
 		Texture2D blackPixel;
 
-		GUITexture GT;
+		GUITexture fadeTexture;
 		
 		float fadeFromDuration = 0.2f;
 		
@@ -41,16 +41,16 @@ namespace IXVELIX.CameraEffects
 		void Awake()
 		{
 			//Create camera fading thingy
-			GT = gameObject.AddComponent<GUITexture>();
+			fadeTexture = gameObject.AddComponent<GUITexture>();
 						
 			blackPixel = new Texture2D(1, 1);
 			blackPixel.SetPixel(0, 0, Color.black);
 			
-			GT.texture = blackPixel;
+			fadeTexture.texture = blackPixel;
 			
-			GT.pixelInset = new Rect(0, 0, Screen.width, Screen.height);
+			fadeTexture.pixelInset = new Rect(0, 0, Screen.width, Screen.height);
 			
-			GT.color = Color.clear;
+			fadeTexture.color = Color.clear;
 		}
 
 		public void FadeToBlack(float duration)
@@ -84,12 +84,12 @@ namespace IXVELIX.CameraEffects
 			
 			while(t < 1f && duration != 0f)
 			{
-				GT.color = Color.Lerp(Color.clear, Color.black, t);
+				fadeTexture.color = Color.Lerp(Color.clear, Color.black, t);
 				t += Time.deltaTime / duration;
 				yield return null;
 			}
 			
-			GT.color = Color.black;
+			fadeTexture.color = Color.black;
 		}
 		
 		public IEnumerator FadeFromBlackRoutine(float duration)
@@ -103,12 +103,12 @@ namespace IXVELIX.CameraEffects
 			
 			while(t < 1f && duration != 0f)
 			{
-				GT.color = Color.Lerp(Color.black, Color.clear, t);
+				fadeTexture.color = Color.Lerp(Color.black, Color.clear, t);
 				t += Time.deltaTime / duration;
 				yield return null;
 			}
 			
-			GT.color = Color.clear;
+			fadeTexture.color = Color.clear;
 		}
 	}
 }

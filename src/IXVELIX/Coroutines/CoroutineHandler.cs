@@ -17,8 +17,7 @@ namespace IXVELIX.Coroutines
             {
                 if (_instance == null)
                 {
-                    GameObject _cH = new GameObject("CoroutineHandler");
-                    _instance = _cH.AddComponent<DummyBehaviour>();
+                    _instance = new GameObject("CoroutineHandler").AddComponent<DummyBehaviour>();
                 }
                 return _instance;
             }

@@ -21,7 +21,7 @@ namespace IXVELIX.ObjectPooling
 			GameObject prefabReference = Resources.Load<GameObject>( path );
 			
 			
-			poolDictionary.Add(typeof(T), (INonGeneric) new ObjectPool<T>(prefabReference, instances) );
+			poolDictionary.Add(typeof(T), new ObjectPool<T>(prefabReference, instances) );
 		}
 
 		public static T Get<T>() where T : MonoBehaviour

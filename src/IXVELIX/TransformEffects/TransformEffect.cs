@@ -160,7 +160,7 @@ namespace IXVELIX.TransformEffects
 		/// This method makes transform move in one direction and then back to its original position
 		/// </summary>
 		/// <param name="transform">The object you want to transform</param>
-		/// <param name="to">The final relative displacement to reach</param>
+		/// <param name="relativeDisplacement">The final relative displacement to reach</param>
 		/// <param name="durationTo">The amount of time it takes to reach the target position</param>
 		/// <param name="durationBack">The amount of time it takes to reach the original position</param>
 		/// <returns>returns a Coroutine</returns>
@@ -173,17 +173,14 @@ namespace IXVELIX.TransformEffects
 			return new CoroutineWrapper(TranslateForthAndBack3DRoutine(transform, relativeDisplacement, durationTo, durationBack, InterpolationMethodTo, InterpolationMethodBack));
 		}
 		
-		/// <summary>
-		/// Name spelled "Translage" as it stands; callers reference it that way.
-		/// </summary>
-		public static CoroutineWrapper TranslageForthAndBack3DSimple(Transform transform, Vector3 relativeDisplacement)
+		public static CoroutineWrapper TranslateForthAndBack3DSimple(Transform transform, Vector3 relativeDisplacement)
 		{
 			return TranslateForthAndBack3D(transform, relativeDisplacement, 0.1f, 0.1f, Interpolation.SmoothStep, Interpolation.SmoothStep);
 		}
 
-		public static CoroutineWrapper TranslageForthAndBack3DSimple(Transform transform)
+		public static CoroutineWrapper TranslateForthAndBack3DSimple(Transform transform)
 		{
-			return TranslageForthAndBack3DSimple(transform, Vector3.up * 0.1f);
+			return TranslateForthAndBack3DSimple(transform, Vector3.up * 0.1f);
 		}
 
 		private static IEnumerator TranslateForthAndBack3DRoutine(Transform transform, Vector3 relativeDisplacement, float durationTo, float durationBack, Func<float, float> InterpolationMethodTo, Func<float, float> InterpolationMethodBack)
