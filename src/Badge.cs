@@ -20,7 +20,7 @@ public class Badge : MonoBehaviour {
 			star[i].gameObject.SetActive(false);
 		}
 		// stampIndex must be a valid index into the Master stamp colours.
-		letter.color = Singleton<Master>.instance.stampColors[stampIndex];
+		letter.color = Master.instance.stampColors[stampIndex];
 	}
 
 	public void DisplayStars(){

@@ -18,7 +18,7 @@ public class ButtonEffect3D {
         if (!isAnimating || overrule) {
             isAnimating = true;
             // IsDone runs after the squash finishes and clears the flag.
-            CoroutineQueue queue = new CoroutineQueue(Singleton<VisualEffects>.instance.SquashAndStretchPreJump(transform), IsDone());
+            CoroutineQueue queue = new CoroutineQueue(VisualEffects.instance.SquashAndStretchPreJump(transform), IsDone());
             queue.Start();
         }
     }

@@ -13,7 +13,7 @@ public class CrateSelector : MonoBehaviour
 
         AudioManager.Play(AudioType.HitCrate, null, 1f, 1f);
 
-        Singleton<LevelEditor>.instance.CrateSelected(myType);
+        LevelEditor.instance.CrateSelected(myType);
     }
 
     public enum CrateType

@@ -46,7 +46,7 @@ public class HintRequestScreen : BaseWindow
     private void Awake()
     {
         _canCancel = true;
-        Singleton<LevelManager>.instance.OnLevelDestroy += Instance_OnLevelDestroy;
+        LevelManager.instance.OnLevelDestroy += Instance_OnLevelDestroy;
     }
 
     /// <summary>
@@ -71,11 +71,11 @@ public class HintRequestScreen : BaseWindow
     /// across reopenings of this window.
     /// </summary>
     private int GetCurrentHintCounter() {
-        return Singleton<LevelManager>.instance.CurrentLevel.hintCounter;
+        return LevelManager.instance.CurrentLevel.hintCounter;
     }
 
     private void SetCurrentHintCounter(int hintCounter) {
-        Singleton<LevelManager>.instance.CurrentLevel.hintCounter = hintCounter;
+        LevelManager.instance.CurrentLevel.hintCounter = hintCounter;
     }
 
     /// <summary>
@@ -131,7 +131,7 @@ public class HintRequestScreen : BaseWindow
     }
 
     public int GetMinimumMoves(){
-        return Singleton<LevelManager>.instance.CurrentLevel.bestMoves;
+        return LevelManager.instance.CurrentLevel.bestMoves;
     }
 
     public void OnButtonLeftClick(){
@@ -149,7 +149,7 @@ public class HintRequestScreen : BaseWindow
     public void WatchAdd() {
         // AdvertisementComplete is passed as the callback, so the counter only rises when
         // AdvertisementManager calls back.
-        Singleton<AdvertisementManager>.instance.DisplayVoluntaryAd(AdvertisementComplete);
+        AdvertisementManager.instance.DisplayVoluntaryAd(AdvertisementComplete);
     }
 
     /// <summary>
@@ -194,7 +194,7 @@ public class HintRequestScreen : BaseWindow
     /// Show the user how many correct moves there are made.
     /// </summary>
     public void ShowCorrectMoves() {
-        Singleton<LevelManager>.instance.CurrentLevel.correctMovesHintEnable = true;
+        LevelManager.instance.CurrentLevel.correctMovesHintEnable = true;
         CreateGhostField();
     }
 
@@ -204,9 +204,9 @@ public class HintRequestScreen : BaseWindow
     /// </summary>
     private void CreateGhostField(){
         //Get current level
-        int currentLevelIndex = Singleton<LevelManager>.instance.GetLevelArray<Level>(Singleton<LevelManager>.instance.CurrentLevel.CrateType).IndexOf(Singleton<LevelManager>.instance.CurrentLevel);
+        int currentLevelIndex = LevelManager.instance.GetLevelArray<Level>(LevelManager.instance.CurrentLevel.CrateType).IndexOf(LevelManager.instance.CurrentLevel);
         //Set the ghost parent
-        GhostParent = Singleton<LevelManager>.instance.CurrentLevel.parent;
+        GhostParent = LevelManager.instance.CurrentLevel.parent;
         //Create a new fieldmanager for ghosts.
         if (!GhostFieldActive) {
             // The true argument to FieldManager makes a ghost level: its tiles are not rendered and
@@ -214,7 +214,7 @@ public class HintRequestScreen : BaseWindow
             GhostFieldManager = new FieldManager(true);
             GhostFieldActive = true;
             //Create the level
-            Singleton<LevelManager>.instance.InitializePreview(Singleton<LevelManager>.instance.CurrentLevel.CrateType, currentLevelIndex, GhostParent, GhostFieldManager);
+            LevelManager.instance.InitializePreview(LevelManager.instance.CurrentLevel.CrateType, currentLevelIndex, GhostParent, GhostFieldManager);
         }
     }
 
@@ -227,7 +227,7 @@ public class HintRequestScreen : BaseWindow
         GhostFieldManager.RevertLevel();
 
         //Create the ghostcrate
-        switch (Singleton<LevelManager>.instance.CurrentLevel.CrateType){
+        switch (LevelManager.instance.CurrentLevel.CrateType){
             case 1:
                 GhostCrate = ObjectPooling.Get(MDObjectPooling.GhostSmall);
                 break;
@@ -248,7 +248,7 @@ public class HintRequestScreen : BaseWindow
             AICrate ghostcrateScript = GhostCrate.GetComponent<AICrate>();
             ghostcrateScript.characterType = BaseCharacter.CharacterType.AICrate;
             //Search level sequence
-            Directions[] directions = IDtoSequence(Singleton<LevelManager>.instance.CurrentLevel.Id);
+            Directions[] directions = IDtoSequence(LevelManager.instance.CurrentLevel.Id);
             // The prefix length is rounded up, so at 0.5 an 11-move sequence plays 6 moves. At 1
             // it plays the full sequence, and an empty sequence stays empty.
             Array.Resize(ref directions, Mathf.CeilToInt(directions.Length * percentageShow));

@@ -38,8 +38,8 @@ public class IconHandler : MonoBehaviour {
     /// </summary>
     private void Awake(){
         image = GetComponent<UnityEngine.UI.Image>();
-        Singleton<LevelManager>.instance.OnLevelExit += Hide;
-        Singleton<LevelManager>.instance.OnCustomLoadedLevel += RefreshIcon;
+        LevelManager.instance.OnLevelExit += Hide;
+        LevelManager.instance.OnCustomLoadedLevel += RefreshIcon;
         SetState(false);
     }
 
@@ -55,7 +55,7 @@ public class IconHandler : MonoBehaviour {
     private void RefreshIcon(CustomLevel customLvl){
         // This is a cast, so it throws if the current level is not a CustomLevel when this event
         // fires.
-        currentLevel = (CustomLevel)Singleton<LevelManager>.instance.CurrentLevel;
+        currentLevel = (CustomLevel)LevelManager.instance.CurrentLevel;
 
 		// AutoSave
         if (PlayerPrefs.GetInt("AutoSaveCustomLevels", 1) == 1)
@@ -69,7 +69,7 @@ public class IconHandler : MonoBehaviour {
 
         // The auto-save copy above is refreshed even when the icon stays hidden outside random
         // levels.
-        if (Master.Stage != Stage.Level || !Singleton<LevelManager>.instance.RandomLevels)
+        if (Master.Stage != Stage.Level || !LevelManager.instance.RandomLevels)
         {
             return;
         }
@@ -99,7 +99,7 @@ public class IconHandler : MonoBehaviour {
 
                     // A level already saved on the device shows as starred even when auto-save is
                     // off.
-                    if (Singleton<LevelManager>.instance.LevelExistLocal(Singleton<LevelManager>.instance.CurrentLevel.CrateType, Singleton<LevelManager>.instance.CurrentLevel.Id)) {
+                    if (LevelManager.instance.LevelExistLocal(LevelManager.instance.CurrentLevel.CrateType, LevelManager.instance.CurrentLevel.Id)) {
                         clicked = true;
                     }
                 }
@@ -118,7 +118,7 @@ public class IconHandler : MonoBehaviour {
     }
 
     private void OnMouseDown(){
-		if (!Master.IsLocked () && Singleton<LevelManager>.instance.CurrentLevel.GetType () == typeof(CustomLevel)) {
+		if (!Master.IsLocked () && LevelManager.instance.CurrentLevel.GetType () == typeof(CustomLevel)) {
 				if (iconType == IconType.Heart) {
 						clicked = !clicked;
 						StartCoroutine(currentLevel.UploadLike(clicked, ClickSucceded));

@@ -29,14 +29,14 @@ public class InteractiveCharacter : BaseCharacter
         // happens only one time.
         if (PlayerPrefs.GetInt("FirstPlay", 0) == 0)
         {
-            Singleton<LevelManager>.instance.tutorialLevel = 1;
+            LevelManager.instance.tutorialLevel = 1;
             PlayerPrefs.SetInt("FirstPlay", 1);
         }
 
-        var level = Singleton<LevelManager>.instance.CurrentLevel;
+        var level = LevelManager.instance.CurrentLevel;
         if (Master.Stage == Stage.LevelEditor)
         {
-            Singleton<LevelEditor>.instance.LevelWon();
+            LevelEditor.instance.LevelWon();
         }
         else
         {
@@ -44,7 +44,7 @@ public class InteractiveCharacter : BaseCharacter
             // is not already stored locally.
             if (PlayerPrefs.GetInt("AutoSaveCustomLevels") == 1 &&
                 PlayerPrefs.GetInt("AutoSaveCurrentLevel") == 1 && level.GetType() == typeof(CustomLevel) &&
-                !Singleton<LevelManager>.instance.LevelExistLocal(level.CrateType, level.Id))
+                !LevelManager.instance.LevelExistLocal(level.CrateType, level.Id))
                 StartCoroutine(((CustomLevel) level).UploadStar(true, null));
 
             var levelResult = level.LevelComplete();
@@ -52,17 +52,17 @@ public class InteractiveCharacter : BaseCharacter
             // Built-in crate types above 0 refresh the third non-completed level of the index one
             // below the type.
             if (level.CrateType > 0)
-                Singleton<LevelManager>.instance.UpdateThirdNonCompletedLevel(level.CrateType - 1);
+                LevelManager.instance.UpdateThirdNonCompletedLevel(level.CrateType - 1);
 
-            Singleton<MenuManager>.instance.HideSign(MenuManager.SignType.Skip);
-            Singleton<MenuManager>.instance.HideSign(MenuManager.SignType.Hint);
-            Singleton<HandSwipeTutorial>.instance.StopTutorial();
+            MenuManager.instance.HideSign(MenuManager.SignType.Skip);
+            MenuManager.instance.HideSign(MenuManager.SignType.Hint);
+            HandSwipeTutorial.instance.StopTutorial();
 
-            Singleton<WindowManager>.instance.resultScreen.Initate(levelResult,
+            WindowManager.instance.resultScreen.Initate(levelResult,
                 CharacterManager.instance.moves);
             // The analytics event id is built from the level id, so every level reports as its own
             // design event.
-            Singleton<DataLog>.instance.LogData("LevelComplete:"+Singleton<LevelManager>.instance.CurrentLevel.Id, 1);
+            DataLog.instance.LogData("LevelComplete:"+LevelManager.instance.CurrentLevel.Id, 1);
         }
     }
 

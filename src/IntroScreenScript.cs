@@ -61,28 +61,28 @@ public class IntroScreenScript : MonoBehaviour
             eventHandler = new StoreEventHandler();
         }
 
-        Database.Initialize(Singleton<LevelManager>.instance);
+        Database.Initialize(LevelManager.instance);
         // Setup Level
-        Singleton<LevelManager>.instance.Initialize();
+        LevelManager.instance.Initialize();
 
         // Skins must be loaded before MDStore is built, as its constructor reads the skin bundles.
-        Singleton<SkinManager>.instance.LoadSkins();
+        SkinManager.instance.LoadSkins();
         if (Master.ImplementsInAppPurchases())
         {
             SoomlaStore.Initialize(new MDStore());
         }
-        Singleton<SkinManager>.instance.SetupSkinManager();
+        SkinManager.instance.SetupSkinManager();
 
         // Only plays the instructions level when the key is 0 or absent; the other branch writes
         // -1.
         if (PlayerPrefs.GetInt("FirstPlay", 0) == 0)
         {
-            Singleton<LevelManager>.instance.SetupLevel(2, (int)Mode.Instructions);
+            LevelManager.instance.SetupLevel(2, (int)Mode.Instructions);
         }
         else
         {
             PlayerPrefs.SetInt("FirstPlay", -1);
-            Singleton<MainMenu>.instance.Initialize(2f, 2f);
+            MainMenu.instance.Initialize(2f, 2f);
         }
 
         yield return new WaitForSeconds(1.5f);

@@ -13,7 +13,7 @@ public class MDStore : IStoreAssets
 
         // Only non-persistent skins are sold, so SkinManager must hold its bundles before this
         // store is built.
-        SkinBundle[] AdditionalSkins = System.Array.FindAll(Singleton<SkinManager>.instance.skinBundles, (item) => { return !item.persistentSkin; });
+        SkinBundle[] AdditionalSkins = System.Array.FindAll(SkinManager.instance.skinBundles, (item) => { return !item.persistentSkin; });
 
         VirtualGoodsArray = new VirtualGood[PreDefinedGoods.Length + AdditionalSkins.Length];
 

@@ -41,7 +41,7 @@ public class MDStoreHandler : Singleton<MDStoreHandler> {
                 dialog.Updatable = true;
                 dialog.ButtonCallback = BuyReclaim;
                 dialog.ClosingCallback = DialogCancelled;
-                Singleton<WindowManager>.instance.dialogScreen.StartDialog(dialog);
+                WindowManager.instance.dialogScreen.StartDialog(dialog);
             }
         }
     }
@@ -90,7 +90,7 @@ public class MDStoreHandler : Singleton<MDStoreHandler> {
             authenticateDialog.ButtonClosesDialog = false;
             authenticateDialog.Updatable = true;
             authenticateDialog.UpdatePreviesDialog = true;
-            Singleton<WindowManager>.instance.dialogScreen.StartDialog(authenticateDialog);
+            WindowManager.instance.dialogScreen.StartDialog(authenticateDialog);
 
             StartCoroutine(CheckForTimeout());
         }
@@ -122,7 +122,7 @@ public class MDStoreHandler : Singleton<MDStoreHandler> {
             failedDialog.ClosingCallback = ClearDialog;
             
 
-            Singleton<WindowManager>.instance.dialogScreen.StartDialog(failedDialog);
+            WindowManager.instance.dialogScreen.StartDialog(failedDialog);
         }
     }
 
@@ -147,7 +147,7 @@ public class MDStoreHandler : Singleton<MDStoreHandler> {
                 _dialog.SuccessCallback();
             }
 
-            Singleton<WindowManager>.instance.dialogScreen.Stop();
+            WindowManager.instance.dialogScreen.Stop();
             DialogCancelled();
             _purchaseActive = false;
             _alreadyRunningPurchase = false;

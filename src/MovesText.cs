@@ -28,10 +28,10 @@ public class MovesText : Singleton<MovesText> {
         txt = GetComponent<UnityEngine.UI.Text>();
 
         // Taps are filtered in CopyIDTapped, so only the copy icon opens the clipboard screen.
-        Singleton<TouchHandler>.instance.Subscribe(TouchPatterns.Tap, CopyIDTapped);
+        TouchHandler.instance.Subscribe(TouchPatterns.Tap, CopyIDTapped);
 
-        Singleton<CharacterManager>.instance.MoveEvent += instance_MoveEvent;
-        Singleton<Previewer>.instance.OnStageChanged += StageChanged;
+        CharacterManager.instance.MoveEvent += instance_MoveEvent;
+        Previewer.instance.OnStageChanged += StageChanged;
 
         copyIcon.SetActive(false);
 
@@ -40,7 +40,7 @@ public class MovesText : Singleton<MovesText> {
 
     private void CopyIDTapped(IXVELIX.Touching.TouchData touchData){
         if(touchData.LastTouchedObject == copyIcon){
-            Singleton<WindowManager>.instance.clipHolderScreen.Display(false, true);
+            WindowManager.instance.clipHolderScreen.Display(false, true);
         }
     }
 
@@ -62,12 +62,12 @@ public class MovesText : Singleton<MovesText> {
 
 	public IEnumerator WaitForMove(){
 		characterMoved = false;
-		Singleton<CharacterManager>.instance.MoveEvent -= CharacterMoved;
-		Singleton<CharacterManager>.instance.MoveEvent += CharacterMoved;
+		CharacterManager.instance.MoveEvent -= CharacterMoved;
+		CharacterManager.instance.MoveEvent += CharacterMoved;
 		yield return new WaitForSeconds (5);
 
 		if (!characterMoved){
-			StartCoroutine(Singleton<HandSwipeTutorial>.instance.StartTutorial());
+			StartCoroutine(HandSwipeTutorial.instance.StartTutorial());
 		}
 	}
 
@@ -81,7 +81,7 @@ public class MovesText : Singleton<MovesText> {
 
     public void Show()
     {
-        Level currentPlayLevel = Singleton<LevelManager>.instance.CurrentLevel;
+        Level currentPlayLevel = LevelManager.instance.CurrentLevel;
 
 		// Same FirstPlay check as StageChanged, so a Show call from elsewhere also keeps the HUD
 		// hidden on a first play.
@@ -92,7 +92,7 @@ public class MovesText : Singleton<MovesText> {
         bestTextbox.enabled = true;
         levelTitel.enabled = true;
 
-        if(Master.Stage == Stage.Level && Singleton<LevelManager>.instance.RandomLevels){
+        if(Master.Stage == Stage.Level && LevelManager.instance.RandomLevels){
             if(currentPlayLevel.GetType() == typeof(CustomLevel)){
                 CustomLevel customLevel = (CustomLevel)currentPlayLevel;
                 if(customLevel.isUploaded){
@@ -113,7 +113,7 @@ public class MovesText : Singleton<MovesText> {
             levelTitel.text = string.Empty;
         }else{
             // sublevel is zero-based, so it is shown plus one.
-            levelTitel.text = "Level: " + (Singleton<LevelManager>.instance.sublevel+1);
+            levelTitel.text = "Level: " + (LevelManager.instance.sublevel+1);
         }
     }
 
@@ -127,7 +127,7 @@ public class MovesText : Singleton<MovesText> {
     }
 
     public void SetBestMoves(){
-        Level currenLevel = Singleton<LevelManager>.instance.CurrentLevel;
+        Level currenLevel = LevelManager.instance.CurrentLevel;
         const string bestPrefixText = "Your Best: ";
 
         // A personal best exists only after a completion, so the line is hidden until then.

@@ -38,7 +38,7 @@ public class ProgressBar : MonoBehaviour {
 		starDust.time = Random.Range(1f,2f);
 		starDust.emissionRate = Random.Range(1f,2f);
 		// Obtains all available levels from a crateType value (integer)
-		List<Level> levelsList = Singleton<LevelManager>.instance.GetLevelArray<Level>(crateType);
+		List<Level> levelsList = LevelManager.instance.GetLevelArray<Level>(crateType);
 		if(levelsList.Count > 0)
 		{
 			int stamps = 0;
@@ -84,7 +84,7 @@ public class ProgressBar : MonoBehaviour {
 				for(int j = 0; j < lines.Length; j++)
 				{
 					lines[j].gameObject.SetActive(true);
-					lines[j].color = Singleton<Master>.instance.stampColors[stampType];
+					lines[j].color = Master.instance.stampColors[stampType];
 					firstStar.gameObject.SetActive(false);
 				}
 			}

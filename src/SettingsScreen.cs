@@ -100,13 +100,13 @@ public class SettingsScreen : BaseWindow
             dialog.DisplayLoader = false;
             dialog.ButtonCallback = Master.DeleteAllContent;
 
-            Singleton<WindowManager>.instance.dialogScreen.StartDialog(dialog);
+            WindowManager.instance.dialogScreen.StartDialog(dialog);
 		}else if (touchData.LastTouchedObject == copyID.button){
-			Singleton<WindowManager>.instance.clipHolderScreen.Display(false, true);
+			WindowManager.instance.clipHolderScreen.Display(false, true);
 		}else if(touchData.LastTouchedObject == credits.button){
             AudioManager.Play(AudioType.HitCrate);
 
-			Singleton<WindowManager>.instance.creditScreen.Display(false, true);
+			WindowManager.instance.creditScreen.Display(false, true);
         }else if(touchData.LastTouchedObject == restoreButton.button){
             OnRestorePurchasesButton();
         }
@@ -116,7 +116,7 @@ public class SettingsScreen : BaseWindow
         for (int i = 0; i < goToButtons.Length; i++){
            if(goToButtons[i].button == touchData.LastTouchedObject){
                 AudioManager.Play(AudioType.HitCrate); 
-                Singleton<Previewer>.instance.GoToStageVertical(goToButtons[i].toStage);
+                Previewer.instance.GoToStageVertical(goToButtons[i].toStage);
             }
         }
 	}
@@ -126,8 +126,8 @@ public class SettingsScreen : BaseWindow
             // The handler is added on every press and removed in OnRestore. If no restore event
             // fires, the loader dialog, which cannot be cancelled, stays open.
             StoreEvents.OnRestoreTransactionsFinished += OnRestore;
-            Singleton<MDStoreHandler>.instance.RefreshInventory();
-            Singleton<WindowManager>.instance.dialogScreen.StartDialog(new Dialog(DialogType.STORE_SKIN) {
+            MDStoreHandler.instance.RefreshInventory();
+            WindowManager.instance.dialogScreen.StartDialog(new Dialog(DialogType.STORE_SKIN) {
                 Message = "Attempting to restore your transactons",
                 DisplayLoader = true,
                 CanCancel = false
@@ -140,7 +140,7 @@ public class SettingsScreen : BaseWindow
         // Unsubscribes first, so repeated presses do not stack handlers once a restore finishes.
         // The result is ignored either way.
         StoreEvents.OnRestoreTransactionsFinished -= OnRestore;
-        Singleton<WindowManager>.instance.dialogScreen.Stop();
+        WindowManager.instance.dialogScreen.Stop();
     }
 
 	public void SetButton(OnOffButton button, bool state){

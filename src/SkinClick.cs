@@ -15,7 +15,7 @@ public class SkinClick : MonoBehaviour
         if (!Master.IsLocked() && !isAnimating)
         {	
 			isAnimating = true;
-            Singleton<SkinPreviewer>.instance.OnSkinClick(baseCharacter);
+            SkinPreviewer.instance.OnSkinClick(baseCharacter);
 			// Unlock is queued after the jump, so isAnimating is cleared only after the animation.
 			// Clicks in the meantime are ignored.
 			CoroutineQueue container = new CoroutineQueue(

@@ -42,112 +42,112 @@ public class StoreEventHandler
     /// <param name="errorCode"></param>
     public void onUnexpectedStoreError(int errorCode)
     {
-        Singleton<DebugConsole>.instance.Log("onUnexpectedStoreError: " + errorCode);
+        DebugConsole.instance.Log("onUnexpectedStoreError: " + errorCode);
         UnityEngine.Debug.LogError("ExampleEventHandler: error with code: " + errorCode);
         // Any store error ends the pending purchase dialog.
-        Singleton<MDStoreHandler>.instance.FinishOrCancelPurchase();
+        MDStoreHandler.instance.FinishOrCancelPurchase();
     }
 
     public void onMarketPurchase(PurchasableVirtualItem pvi, string payload, System.Collections.Generic.Dictionary<string, string> extra)
     {
-        Singleton<DebugConsole>.instance.Log("onMarketPurchase: " + pvi.ItemId + ", balance: " + pvi.GetBalance());
+        DebugConsole.instance.Log("onMarketPurchase: " + pvi.ItemId + ", balance: " + pvi.GetBalance());
     }
 
     public void onMarketRefund(PurchasableVirtualItem pvi)
     {
-        Singleton<DebugConsole>.instance.Log("onMarketRefund: " + pvi.ItemId + ", balance: " + pvi.GetBalance());
+        DebugConsole.instance.Log("onMarketRefund: " + pvi.ItemId + ", balance: " + pvi.GetBalance());
     }
 
     public void onItemPurchased(PurchasableVirtualItem pvi, string payload)
     {
-        Singleton<DebugConsole>.instance.Log("onItemPurchased: " + pvi.ItemId + ", balance: " + pvi.GetBalance());
+        DebugConsole.instance.Log("onItemPurchased: " + pvi.ItemId + ", balance: " + pvi.GetBalance());
     }
 
     public void onGoodEquipped(EquippableVG good)
     {
-        Singleton<DebugConsole>.instance.Log("onGoodEquipped: " + good.ItemId + ", balance: " + good.GetBalance());
+        DebugConsole.instance.Log("onGoodEquipped: " + good.ItemId + ", balance: " + good.GetBalance());
     }
 
     public void onGoodUnequipped(EquippableVG good)
     {
-        Singleton<DebugConsole>.instance.Log("onGoodUnequipped: " + good.ItemId + ", balance: " + good.GetBalance());
+        DebugConsole.instance.Log("onGoodUnequipped: " + good.ItemId + ", balance: " + good.GetBalance());
     }
 
     public void onGoodUpgrade(VirtualGood good, UpgradeVG currentUpgrade)
     {
-        Singleton<DebugConsole>.instance.Log("onGoodUpgrade: " + good.ItemId + ", balance: " + good.GetBalance());
+        DebugConsole.instance.Log("onGoodUpgrade: " + good.ItemId + ", balance: " + good.GetBalance());
     }
 
     public void onBillingSupported()
     {
-        Singleton<DebugConsole>.instance.Log("billing supported.");
+        DebugConsole.instance.Log("billing supported.");
     }
 
     public void onBillingNotSupported()
     {
-        Singleton<DebugConsole>.instance.Log("billing NOT supported.");
+        DebugConsole.instance.Log("billing NOT supported.");
     }
 
     public void onMarketPurchaseStarted(PurchasableVirtualItem pvi)
     {
-        Singleton<DebugConsole>.instance.Log("onMarketPurchaseStarted: " + pvi.ItemId + ", balance: " + pvi.GetBalance());
+        DebugConsole.instance.Log("onMarketPurchaseStarted: " + pvi.ItemId + ", balance: " + pvi.GetBalance());
     }
 
     public void onItemPurchaseStarted(PurchasableVirtualItem pvi)
     {
-        Singleton<DebugConsole>.instance.Log("onItemPurchaseStarted: " + pvi.ItemId + ", balance: " + pvi.GetBalance());
+        DebugConsole.instance.Log("onItemPurchaseStarted: " + pvi.ItemId + ", balance: " + pvi.GetBalance());
     }
 
     public void onMarketPurchaseCancelled(PurchasableVirtualItem pvi)
     {
-        Singleton<DebugConsole>.instance.Log("onMarketPurchaseCancelled: " + pvi.ItemId + ", balance: " + pvi.GetBalance());
-        Singleton<MDStoreHandler>.instance.FinishOrCancelPurchase();
+        DebugConsole.instance.Log("onMarketPurchaseCancelled: " + pvi.ItemId + ", balance: " + pvi.GetBalance());
+        MDStoreHandler.instance.FinishOrCancelPurchase();
     }
 
     public void onCurrencyBalanceChanged(VirtualCurrency virtualCurrency, int balance, int amountAdded)
     {
-        Singleton<DebugConsole>.instance.Log("onCurrencyBalanceChanged: " + balance);
+        DebugConsole.instance.Log("onCurrencyBalanceChanged: " + balance);
     }
 
     public void onGoodBalanceChanged(VirtualGood good, int balance, int amountAdded)
     {
-        Singleton<DebugConsole>.instance.Log("onGoodBalanceChanged: " + balance);
+        DebugConsole.instance.Log("onGoodBalanceChanged: " + balance);
         // Any balance change closes the pending purchase, reporting success if the item is now
         // held.
-        Singleton<MDStoreHandler>.instance.FinishOrCancelPurchase();
+        MDStoreHandler.instance.FinishOrCancelPurchase();
         // Logs only when the balance reaches exactly one, i.e. the first unit of a good.
         if(balance == 1)
         {
-            Singleton<DataLog>.instance.LogData("GoodPurchased:" + good.ItemId, balance);
+            DataLog.instance.LogData("GoodPurchased:" + good.ItemId, balance);
         }
     }
 
     public void onRestoreTransactionsStarted()
     {
-        Singleton<DebugConsole>.instance.Log("onRestoreTransactionsStarted.");
+        DebugConsole.instance.Log("onRestoreTransactionsStarted.");
     }
 
     public void onRestoreTransactionsFinished(bool success)
     {
-        Singleton<DebugConsole>.instance.Log("onRestoreTransactionsFinished: " + success);
+        DebugConsole.instance.Log("onRestoreTransactionsFinished: " + success);
         if (success)
         {
             // A successful restore lets the handler check for the item and buy it if still
             // missing.
-            Singleton<MDStoreHandler>.instance.PurchaseHistoryUpdated();
+            MDStoreHandler.instance.PurchaseHistoryUpdated();
         }
         else
         {
-            Singleton<MDStoreHandler>.instance.FinishOrCancelPurchase();
+            MDStoreHandler.instance.FinishOrCancelPurchase();
         }       
     }
 
     public void onMarketItemsRefreshFinished(System.Collections.Generic.List<MarketItem> items)
     {
-        Singleton<DebugConsole>.instance.Log("onMarketItemsRefreshFinished, count: " + items.Count);
+        DebugConsole.instance.Log("onMarketItemsRefreshFinished, count: " + items.Count);
         for(int i = 0; i <items.Count; i++)
         {
-            Singleton<DebugConsole>.instance.Log("onMarketItemsRefreshFinished, Item: " + items[i].ProductId);
+            DebugConsole.instance.Log("onMarketItemsRefreshFinished, Item: " + items[i].ProductId);
         }
         // Persists refreshed market data such as localized prices.
         StoreInfo.Save();
@@ -155,7 +155,7 @@ public class StoreEventHandler
 
     public void onSoomlaStoreInitialized()
     {
-        Singleton<DebugConsole>.instance.Log("onSoomlaStoreInitialized.");
+        DebugConsole.instance.Log("onSoomlaStoreInitialized.");
     }
 
     public void onIabServiceStarted()

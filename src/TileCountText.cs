@@ -15,7 +15,7 @@ public class TileCountText : MonoBehaviour {
         txt = GetComponent<Text>();
         instance = this;
         Hide();
-        Singleton<Previewer>.instance.OnStageChanged += StageChanged;
+        Previewer.instance.OnStageChanged += StageChanged;
     }
 
     public void StageChanged(Stage fromStage, Stage toStage)

@@ -33,7 +33,7 @@ public class TitleHolder : Singleton<TitleHolder> {
     // Use this for initialization
     public void Awake () {
         instance = this;
-        Singleton<Previewer>.instance.OnStageChanged += StageChange;
+        Previewer.instance.OnStageChanged += StageChange;
     }
 
     public void StageChange(Stage fromStage, Stage toStage)

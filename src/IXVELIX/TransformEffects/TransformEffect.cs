@@ -44,7 +44,7 @@ namespace IXVELIX.TransformEffects
 			trans.localScale = originalScale;
 			// The shake runs after the final scale is set, so it always follows the shrink rather
 			// than overlapping it.
-			Singleton<CameraShake>.instance.Shake(0.1f, 0.1f);
+			CameraShake.instance.Shake(0.1f, 0.1f);
 		}
 
 		/// <summary>
